@@ -1,0 +1,63 @@
+using System.IO;
+using CustomBuiltRegistry;
+using Xunit;
+
+namespace RegistryTests
+{
+    public class RegistryTests
+    {
+        [Fact]
+        public void SetReadExportImportDeleteAndEncrypt()
+        {
+            RegistryFunctions.InitialiseDocument();
+            Assert.True(RegistryFunctions.SetKeyValue("/Base/App/Window", "Width", "800", true));
+            Assert.True(RegistryFunctions.SetKeyValue("/Base/App/Window", "Width", "1024", true));
+            Assert.Equal("1024", RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            Assert.True(RegistryFunctions.ExportRegistryHive(file));
+            RegistryFunctions.InitialiseDocument();
+            Assert.Null(RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            Assert.True(RegistryFunctions.ImportRegistryHive(file));
+            File.Delete(file);
+            Assert.Equal("1024", RegistryFunctions.GetKeyValue("App/Window", "Width"));
+
+            Assert.True(RegistryFunctions.EncryptSubKeyPath("/Base/App", true, "secret"));
+            Assert.Null(RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            string hidden = "/Base/" + TDESEncryption.Encrypt("App", "secret");
+            Assert.True(RegistryFunctions.DecryptSubKeyPath(hidden, true, "secret"));
+            Assert.Equal("1024", RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+
+            Assert.True(RegistryFunctions.DeleteKey("/Base/App/Window", "Width", false));
+            Assert.Null(RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            Assert.False(RegistryFunctions.DeleteKey("/Base/App/Window", "Width", false));
+        }
+
+        [Theory]
+        [InlineData("/Base/A/B")]
+        [InlineData("Base/A/B")]
+        [InlineData("/A/B")]
+        [InlineData("A/B")]
+        public void PathFormsReachTheSameSubKey(string path)
+        {
+            RegistryFunctions.InitialiseDocument();
+            Assert.True(RegistryFunctions.CreateSubKeyTree(path));
+            Assert.True(RegistryFunctions.SetKeyValue(path, "K", "v", false));
+            Assert.Equal("v", RegistryFunctions.GetKeyValue("/Base/A/B", "K"));
+            Assert.Equal("v", RegistryFunctions.GetKeyValue("A/B", "K"));
+        }
+
+        [Fact]
+        public void DeleteKeyRemovesAnEmptySubKeyOnlyWhenAsked()
+        {
+            RegistryFunctions.InitialiseDocument();
+            RegistryFunctions.SetKeyValue("/A/B", "K", "v", true);
+            RegistryFunctions.SetKeyValue("/A/C", "K", "v", true);
+            Assert.True(RegistryFunctions.DeleteKey("/A/B", "K", false));
+            Assert.False(RegistryFunctions.CreateSubKey("/A", "B"));
+            Assert.True(RegistryFunctions.DeleteKey("/A/C", "K", true));
+            Assert.True(RegistryFunctions.CreateSubKey("/A", "C"));
+            Assert.False(RegistryFunctions.SetKeyValue("/A/X", "K", "v", false));
+        }
+    }
+}
