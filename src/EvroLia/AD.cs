@@ -24,7 +24,7 @@ namespace EvroLia
                 catch (Exception e)
                 {
                     // Return null is reached only if ThrowException returns without throwing.
-                    welleLor.ThrowException("Current user exception : " + e.Message); return null;
+                    ilLIB.ThrowException("Current user exception : " + e.Message); return null;
                 }
             }
         }
@@ -60,11 +60,11 @@ namespace EvroLia
             }
             catch (System.InvalidOperationException e)
             {
-                welleLor.ThrowException("Get AD users : Invalid Operation Exception : " + e.Message);
+                ilLIB.ThrowException("Get AD users : Invalid Operation Exception : " + e.Message);
             }
             catch (System.NotSupportedException e)
             {
-                welleLor.ThrowException("Get AD users : Not Supported Exception : " + e.Message);
+                ilLIB.ThrowException("Get AD users : Not Supported Exception : " + e.Message);
             }
             finally
             {
@@ -88,7 +88,7 @@ namespace EvroLia
             }
             catch (Exception e)
             {
-                welleLor.ThrowException("Enumerate domains exception : " + e.Message); 
+                ilLIB.ThrowException("Enumerate domains exception : " + e.Message); 
             }
 
             return users;

@@ -10,7 +10,7 @@ using DevExpress.XtraBars;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
-using ilAppSettings;
+using static EvroLia.ilAppSettings;
 using EvaluateOnXls;
 
 namespace EvroLia

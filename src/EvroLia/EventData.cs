@@ -1,5 +1,4 @@
 using System;
-using ilAppSettings;
 using ILStandardLIB;
 
 namespace EvroLia

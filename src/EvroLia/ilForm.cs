@@ -52,12 +52,12 @@ namespace EvroLia
             {
                 if (!string.IsNullOrEmpty(skinName))
                 {
-                    ILStandardLIB.ilAppSettings.AppSettings.SkinName = skinName;
-                    ILStandardLIB.ilAppSettings.AppSettings.Save();
+                    ilAppSettings.AppSettings.SkinName = skinName;
+                    ilAppSettings.AppSettings.Save();
                 }
-                if (string.IsNullOrEmpty(ILStandardLIB.ilAppSettings.AppSettings.SkinName)) ILStandardLIB.ilAppSettings.AppSettings.SkinName = DefaultAppSkinStyle;
+                if (string.IsNullOrEmpty(ilAppSettings.AppSettings.SkinName)) ilAppSettings.AppSettings.SkinName = DefaultAppSkinStyle;
 
-                DevExpress.LookAndFeel.UserLookAndFeel.Default.SetSkinStyle(ILStandardLIB.ilAppSettings.AppSettings.SkinName);
+                DevExpress.LookAndFeel.UserLookAndFeel.Default.SetSkinStyle(ilAppSettings.AppSettings.SkinName);
             }
         }
         #endregion
@@ -262,7 +262,7 @@ namespace EvroLia
 		/// </summary>
 		/// <param name="bm">the DevExpress bar manager</param>
 		/// <param name="RsrcManager">resource manager</param>
-        public void PrepareControls(DevExpress.XtraBars.BarManager bm, System.Resources.ResourceManager RsrcManager = null, string rsrcAuxContainers = null,
+        public void PrepareControls(DevExpress.XtraBars.BarManager bm = null, System.Resources.ResourceManager RsrcManager = null, string rsrcAuxContainers = null,
                                             bool loadLargeImages = false)
         {
             // Preparing the container's controls can change WindowState, so the state seen before

@@ -7,8 +7,7 @@ using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraBars;
-using ilConnect;
-using ilAppSettings;
+using static EvroLia.ilAppSettings;
 
 namespace EvroLia
 {

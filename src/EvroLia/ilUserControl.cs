@@ -21,14 +21,10 @@ using DevExpress.XtraTreeList.Menu;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
 
-using ilASSpec;
 using DevExpress.XtraEditors.Controls;
 using System.ComponentModel;
 using System.Data;
-using FormAssignments;
-using ilAppSettings;
-using ilCommonLib;
-using ilGraphics;
+using static EvroLia.ilAppSettings;
 using ILStandardLIB;
 
 namespace EvroLia
@@ -1123,11 +1119,11 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
         {
             ilUIUtils.CallBeforeDestruction(this);
             // Both calls pass null when the panel does not implement INotificationClient.
-            Notifications.NotificationsManager.RemoveNotificationClient(this as Notifications.INotificationClient);
+            Notifications.NotificationsManager.RemoveNotificationClient(this as INotificationClient);
         }
         protected void AddToNotificationClients()
         {
-            Notifications.NotificationsManager.AddNotificationClient(this as Notifications.INotificationClient);
+            Notifications.NotificationsManager.AddNotificationClient(this as INotificationClient);
         }
 	    protected override void Dispose(bool disposing)
         {

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace EvroLia {
   /// <summary> Предоставляет возможность выполнить длительные операции с остановом </summary>
-  public partial class ilWaitFrm : ILStandardLIB.ilForm {
+  public partial class ilWaitFrm : ilForm {
 
     /// <summary> Вызывемая процедура (Фон) </summary>
     public delegate int CallBackFunc(ilWaitFrm Sender, ref object cbData);

@@ -3,7 +3,7 @@
  * when they are non-empty, and CloseWait closes it again.
  */
 namespace EvroLia {
-  public partial class ilWaitMessageFrm : ILStandardLIB.ilForm {
+  public partial class ilWaitMessageFrm : ilForm {
     public ilWaitMessageFrm() {
       InitializeComponent();
     }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using RsrcMngr;
 
 namespace EvroLia.Datastores {
     public enum ApplicationMode {
@@ -102,7 +101,7 @@ namespace EvroLia.Datastores {
                 if (dbToTemp) {
                     bool copyFile = true;
                     if (File.Exists(temp) == true) {
-                        copyFile = XtraMessageBox.Show(ResourceMngr.GetStrRsrc("KeepTheFileText"), ResourceMngr.GetStrRsrc("KeepTheFileCaption"),
+                        copyFile = XtraMessageBox.Show(ILStandardLIB.ilStandardLIB.RsrcMngr.GetStrRsrc("KeepTheFileText"), ILStandardLIB.ilStandardLIB.RsrcMngr.GetStrRsrc("KeepTheFileCaption"),
                             MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No;
                         if (copyFile == true) File.Delete(temp);
                     }
