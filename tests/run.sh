@@ -4,6 +4,10 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
+# The Firebird tests reach the server at FIREBIRD_HOST with the SYSDBA password that Debian's
+# package writes, and keep their databases in FIREBIRD_DB_DIR.
+if [ -r /etc/firebird/3.0/SYSDBA.password ]; then set -a; . /etc/firebird/3.0/SYSDBA.password; set +a; fi
+export FIREBIRD_HOST=${FIREBIRD_HOST:-127.0.0.1} FIREBIRD_DB_DIR=${FIREBIRD_DB_DIR:-/tmp}
 dotnet build EvroLia.slnx -c Release -nologo -v q
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 dlls=$(ls tests/*/bin/Release/net48/*Tests.dll)
