@@ -1,0 +1,473 @@
+// Stand-in for DevExpress XtraBars (not served by any registry): only what this project calls, built on System.Windows.Forms tool strips.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraBars
+{
+    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
+    [Flags] public enum BarCanDockStyle { Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
+    public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
+    public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
+    [Flags] public enum BarLinkUserDefines { None = 0, Caption = 1, PaintStyle = 2, Width = 4, KeyTip = 8, Glyph = 16 }
+    public enum CheckBoxVisibility { None, BeforeText, AfterText }
+
+    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+    public class ItemClickEventArgs : EventArgs
+    {
+        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
+        public BarItem Item { get; private set; }
+        public BarItemLink Link { get; private set; }
+    }
+
+    // Places its Bars as ToolStrips (the main menu as a MenuStrip, the status bar as a StatusStrip) in the
+    // BarDockControls of its Form; without dock controls it makes them. Built again after each change of bars or links.
+    public class BarManager : Component, ISupportInitialize
+    {
+        Control form;
+        int initCount, updateCount;
+        bool dirty, building;
+        public BarManager() { Bars = new BarCollection(this); Items = new BarItems(this); }
+        public BarManager(IContainer container) : this() { container.Add(this); }
+        public BarCollection Bars { get; private set; }
+        public BarItems Items { get; private set; }
+        public List<BarDockControl> DockControls { get; } = new List<BarDockControl>();
+        public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
+        public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
+        public Control Form { get { return form; } set { form = value; Changed(); } }
+        public Bar MainMenu { get; set; }
+        public Bar StatusBar { get; set; }
+        public int MaxItemId { get; set; }
+        public object Images { get; set; }
+        public object LargeImages { get; set; }
+        public ToolTipController ToolTipController { get; set; }
+        public bool AllowCustomization { get; set; } = true;
+        public bool AllowMoveBarOnToolbar { get; set; } = true;
+        public bool AllowQuickCustomization { get; set; } = true;
+        public bool AllowShowToolbarsPopup { get; set; } = true;
+        public void BeginInit() { initCount++; }
+        public void EndInit() { if (--initCount <= 0) { initCount = 0; Rebuild(); } }
+        public void BeginUpdate() { updateCount++; }
+        public void EndUpdate() { if (--updateCount <= 0) { updateCount = 0; if (dirty) Rebuild(); } }
+        public void ForceInitialize() { Rebuild(); }
+        internal void Changed() { if (building) return; dirty = true; if (initCount == 0 && updateCount == 0) Rebuild(); }
+
+        void Rebuild()
+        {
+            dirty = false;
+            if (form == null) return;
+            building = true;
+            foreach (Bar b in Bars) b.ApplyPersistInfo();
+            building = false;
+            if (DockControls.Count == 0)
+                foreach (DockStyle ds in new[] { DockStyle.Top, DockStyle.Bottom, DockStyle.Left, DockStyle.Right })
+                {
+                    BarDockControl dc = new BarDockControl { Dock = ds, Manager = this, Size = Size.Empty };
+                    DockControls.Add(dc);
+                    form.Controls.Add(dc);
+                    dc.SendToBack();
+                }
+            foreach (BarDockControl dc in DockControls)
+            {
+                foreach (Control old in dc.Controls.Cast<Control>().ToList()) { dc.Controls.Remove(old); old.Dispose(); }
+                BarDockStyle bds = dc.Dock == DockStyle.Top ? BarDockStyle.Top : dc.Dock == DockStyle.Bottom ? BarDockStyle.Bottom : dc.Dock == DockStyle.Left ? BarDockStyle.Left : BarDockStyle.Right;
+                bool vertical = bds == BarDockStyle.Left || bds == BarDockStyle.Right;
+                int extent = 0;
+                // Added from the last row to the first: the control added last docks first, at the outer edge.
+                foreach (Bar b in Bars.Where(b => b.Visible && b.DockStyle == bds).OrderByDescending(b => b.DockRow).ThenByDescending(b => b.DockCol))
+                {
+                    ToolStrip ts = b == MainMenu ? new MenuStrip() : b == StatusBar ? new StatusStrip() : new ToolStrip();
+                    ts.Name = b.BarName;
+                    ts.Text = b.Text;
+                    ts.GripStyle = ToolStripGripStyle.Hidden;
+                    ts.Dock = vertical ? DockStyle.Left : DockStyle.Top;
+                    if (vertical) ts.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
+                    ts.Items.AddRange(BarItem.CreateViews(b.ItemLinks, b == MainMenu));
+                    dc.Controls.Add(ts);
+                    extent += vertical ? ts.PreferredSize.Width : ts.PreferredSize.Height;
+                }
+                if (vertical) dc.Width = extent; else dc.Height = extent;
+            }
+        }
+    }
+
+    public class BarDockControl : Panel
+    {
+        public BarManager Manager { get; set; }
+    }
+
+    public class BarCollection : Collection<Bar>
+    {
+        readonly BarManager manager;
+        internal BarCollection(BarManager manager) { this.manager = manager; }
+        public Bar this[string name] { get { return this.FirstOrDefault(b => b.BarName == name); } }
+        public void AddRange(Bar[] bars) { foreach (Bar b in bars) Add(b); }
+        protected override void InsertItem(int index, Bar item) { base.InsertItem(index, item); item.Manager = manager; manager.Changed(); }
+        protected override void RemoveItem(int index) { base.RemoveItem(index); manager.Changed(); }
+    }
+
+    // The manager's items; removing an item also removes its links from bars, sub items and popup menus.
+    public class BarItems : Collection<BarItem>
+    {
+        readonly BarManager manager;
+        internal BarItems(BarManager manager) { this.manager = manager; }
+        public new int Add(BarItem item) { base.Add(item); return Count - 1; }
+        public void AddRange(BarItem[] items) { foreach (BarItem i in items) Add(i); }
+        public BarItem this[string name] { get { return this.FirstOrDefault(i => i.Name == name); } }
+        protected override void InsertItem(int index, BarItem item) { base.InsertItem(index, item); item.Manager = manager; }
+        protected override void RemoveItem(int index)
+        {
+            BarItem item = this[index];
+            base.RemoveItem(index);
+            foreach (BarItemLink l in item.Links.ToList()) l.Remove();
+            item.Manager = null;
+        }
+    }
+
+    public class BarOptions
+    {
+        public bool AllowCollapse { get; set; }
+        public bool AllowDelete { get; set; }
+        public bool AllowQuickCustomization { get; set; } = true;
+        public bool DisableCustomization { get; set; }
+        public bool DrawDragBorder { get; set; } = true;
+        public bool DrawSizeGrip { get; set; }
+        public bool DrawBorder { get; set; } = true;
+        public bool UseWholeRow { get; set; }
+        public bool MultiLine { get; set; }
+    }
+
+    public class Bar
+    {
+        bool visible = true;
+        BarDockStyle dockStyle = BarDockStyle.Top;
+        public Bar() { ItemLinks = new BarItemLinkCollection(this); }
+        public Bar(BarManager manager) : this() { manager.Bars.Add(this); }
+        public Bar(BarManager manager, string name) : this() { BarName = name; Text = name; manager.Bars.Add(this); }
+        public BarManager Manager { get; internal set; }
+        public string BarName { get; set; } = "";
+        public string Text { get; set; } = "";
+        public int DockCol { get; set; }
+        public int DockRow { get; set; }
+        public BarDockStyle DockStyle { get { return dockStyle; } set { dockStyle = value; LinksChanged(); } }
+        public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
+        public bool Visible { get { return visible; } set { visible = value; LinksChanged(); } }
+        public BarOptions OptionsBar { get; } = new BarOptions();
+        public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
+        public BarItemLinkCollection ItemLinks { get; private set; }
+        public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
+        internal void LinksChanged() { if (Manager != null) Manager.Changed(); }
+        internal void ApplyPersistInfo()
+        {
+            foreach (LinkPersistInfo pi in LinksPersistInfo)
+            {
+                BarItemLink l = ItemLinks.Add(pi.Item);
+                l.BeginGroup = pi.BeginGroup;
+                if (pi.Width > 0) l.Width = pi.Width;
+            }
+            LinksPersistInfo.Clear();
+        }
+    }
+
+    public class LinkPersistInfo
+    {
+        public LinkPersistInfo(BarItem item) : this(item, false) { }
+        public LinkPersistInfo(BarItem item, bool beginGroup) { Item = item; BeginGroup = beginGroup; }
+        public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, string caption, bool beginGroup, bool visible, bool mostRecentlyUsed, int width)
+            : this(item, beginGroup) { UserDefine = userDefine; Width = (userDefine & BarLinkUserDefines.Width) != 0 ? width : 0; }
+        public BarItem Item { get; private set; }
+        public bool BeginGroup { get; private set; }
+        public BarLinkUserDefines UserDefine { get; private set; }
+        public int Width { get; private set; }
+    }
+
+    public class BarItemLink
+    {
+        bool beginGroup;
+        internal BarItemLinkCollection Links;
+        public BarItemLink(BarItem item) { Item = item; }
+        public BarItem Item { get; private set; }
+        public bool BeginGroup { get { return beginGroup; } set { beginGroup = value; Links.Changed(); } }
+        public int Width { get; set; }
+        internal void Remove() { Links.RemoveLink(this); }
+    }
+
+    // Links of a bar, sub item or popup menu; a change rebuilds what shows them.
+    public class BarItemLinkCollection : IEnumerable<BarItemLink>
+    {
+        readonly List<BarItemLink> links = new List<BarItemLink>();
+        readonly object owner;
+        internal BarItemLinkCollection(object owner) { this.owner = owner; }
+        public int Count { get { return links.Count; } }
+        public BarItemLink this[int index] { get { return links[index]; } }
+        internal BarItemLink Add(BarItem item)
+        {
+            BarItemLink l = new BarItemLink(item) { Links = this };
+            links.Add(l);
+            item.Links.Add(l);
+            Changed();
+            return l;
+        }
+        internal void RemoveLink(BarItemLink l) { links.Remove(l); l.Item.Links.Remove(l); Changed(); }
+        internal void Clear() { foreach (BarItemLink l in links) l.Item.Links.Remove(l); links.Clear(); Changed(); }
+        internal void Changed()
+        {
+            if (owner is Bar) ((Bar)owner).LinksChanged();
+            else if (owner is BarSubItem) ((BarSubItem)owner).LinksChanged();
+        }
+        public IEnumerator<BarItemLink> GetEnumerator() { return links.GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return links.GetEnumerator(); }
+    }
+
+    public class BarManagerCategory
+    {
+        public BarManagerCategory() : this("", Guid.NewGuid()) { }
+        public BarManagerCategory(string name, Guid guid) { Name = name; Guid = guid; }
+        public string Name { get; set; }
+        public Guid Guid { get; set; }
+        public string Caption { get { return Name; } }
+    }
+
+    public class BarManagerCategoryCollection : Collection<BarManagerCategory>
+    {
+        public BarManagerCategory this[string name] { get { return this.FirstOrDefault(c => c.Name == name); } }
+        public void AddRange(BarManagerCategory[] cats) { foreach (BarManagerCategory c in cats) Add(c); }
+    }
+
+    // An item shows as one ToolStripItem per link on view; its settings are copied to every view when they change.
+    public class BarItem : Component
+    {
+        string caption = "", hint = "";
+        bool enabled = true;
+        BarItemVisibility visibility;
+        int imageIndex = -1;
+        protected readonly List<ToolStripItem> Views = new List<ToolStripItem>();
+        public BarItem() { ItemAppearance.Changed += (s, e) => UpdateViews(); }
+        public BarManager Manager { get; internal set; }
+        internal List<BarItemLink> Links { get; } = new List<BarItemLink>();
+        public string Name { get; set; } = "";
+        public int Id { get; set; }
+        public object Tag { get; set; }
+        public string Description { get; set; } = "";
+        public string Caption { get { return caption; } set { caption = value ?? ""; UpdateViews(); } }
+        public string Hint { get { return hint; } set { hint = value ?? ""; UpdateViews(); } }
+        public bool Enabled { get { return enabled; } set { enabled = value; UpdateViews(); } }
+        public BarItemVisibility Visibility { get { return visibility; } set { visibility = value; UpdateViews(); } }
+        public BarItemPaintStyle PaintStyle { get; set; }
+        public Guid CategoryGuid { get; set; }
+        public BarManagerCategory Category { get { return Manager == null ? null : Manager.Categories.FirstOrDefault(c => c.Guid == CategoryGuid); } }
+        public string ShortcutKeyDisplayString { get; set; } = "";
+        public AppearanceObject ItemAppearance { get; } = new AppearanceObject();
+        public int ImageIndex { get { return imageIndex; } set { imageIndex = value; UpdateViews(); } }
+        public int ImageIndexDisabled { get; set; } = -1;
+        public int LargeImageIndex { get; set; } = -1;
+        public int LargeImageIndexDisabled { get; set; } = -1;
+        public event ItemClickEventHandler ItemClick;
+        public void PerformClick() { OnClick(Links.FirstOrDefault()); }
+        protected virtual void OnClick(BarItemLink link) { if (ItemClick != null) ItemClick(this, new ItemClickEventArgs(this, link)); }
+
+        internal static ToolStripItem[] CreateViews(IEnumerable<BarItemLink> links, bool inMenu)
+        {
+            List<ToolStripItem> l = new List<ToolStripItem>();
+            foreach (BarItemLink link in links)
+            {
+                if (link.BeginGroup && l.Count > 0) l.Add(new ToolStripSeparator());
+                ToolStripItem v = link.Item.CreateView(link, inMenu);
+                link.Item.Views.Add(v);
+                v.Disposed += (s, e) => link.Item.Views.Remove(v);
+                link.Item.ApplyTo(v);
+                l.Add(v);
+            }
+            return l.ToArray();
+        }
+        protected virtual ToolStripItem CreateView(BarItemLink link, bool inMenu)
+        {
+            ToolStripItem v = inMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
+            v.Click += (s, e) => Raise(v, link);
+            return v;
+        }
+        // A click from the UI is raised once the menu has closed, as the bars do.
+        protected void Raise(ToolStripItem v, BarItemLink link)
+        {
+            Control host = v.Owner ?? (Control)(Manager != null ? Manager.Form : null);
+            while (host is ToolStripDropDown && ((ToolStripDropDown)host).OwnerItem != null && ((ToolStripDropDown)host).OwnerItem.Owner != null) host = ((ToolStripDropDown)host).OwnerItem.Owner;
+            if (host != null && host.IsHandleCreated) host.BeginInvoke(new MethodInvoker(() => OnClick(link)));
+            else OnClick(link);
+        }
+        protected void UpdateViews() { foreach (ToolStripItem v in Views.ToList()) ApplyTo(v); }
+        protected virtual void ApplyTo(ToolStripItem v)
+        {
+            v.Text = caption;
+            v.Name = Name;
+            v.Tag = this;
+            v.ToolTipText = hint;
+            v.Enabled = enabled;
+            v.Available = visibility != BarItemVisibility.Never && visibility != BarItemVisibility.OnlyInCustomizing;
+            if (ItemAppearance.Font != null) v.Font = ItemAppearance.Font;
+            ImageList il = Manager == null ? null : Manager.Images as ImageList;
+            if (il != null && imageIndex >= 0 && imageIndex < il.Images.Count) v.Image = il.Images[imageIndex];
+        }
+    }
+
+    public class BarButtonItem : BarItem
+    {
+        public BarButtonItem() { }
+        public BarButtonItem(BarManager manager, string caption) { Caption = caption; manager.Items.Add(this); }
+    }
+
+    public class BarCheckItem : BarItem
+    {
+        bool isChecked;
+        public BarCheckItem() { }
+        public BarCheckItem(BarManager manager, bool check) { isChecked = check; manager.Items.Add(this); }
+        public CheckBoxVisibility CheckBoxVisibility { get; set; }
+        public event ItemClickEventHandler CheckedChanged;
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                UpdateViews();
+                if (CheckedChanged != null) CheckedChanged(this, new ItemClickEventArgs(this, Links.FirstOrDefault()));
+            }
+        }
+        protected override void OnClick(BarItemLink link) { Checked = !Checked; base.OnClick(link); }
+        protected override void ApplyTo(ToolStripItem v)
+        {
+            base.ApplyTo(v);
+            if (v is ToolStripButton) ((ToolStripButton)v).Checked = isChecked;
+            if (v is ToolStripMenuItem) ((ToolStripMenuItem)v).Checked = isChecked;
+        }
+    }
+
+    public class BarStaticItem : BarItem
+    {
+        protected override ToolStripItem CreateView(BarItemLink link, bool inMenu) { return new ToolStripLabel(); }
+    }
+
+    // Shows an editor made from Edit; the item's EditValue follows the editor.
+    public class BarEditItem : BarItem
+    {
+        object editValue;
+        bool syncing;
+        public RepositoryItem Edit { get; set; }
+        public int Width { get; set; } = 100;
+        public event EventHandler EditValueChanged;
+        public object EditValue
+        {
+            get { return editValue; }
+            set
+            {
+                editValue = value;
+                syncing = true;
+                foreach (ToolStripControlHost h in Views.OfType<ToolStripControlHost>()) ((BaseEdit)h.Control).EditValue = value;
+                syncing = false;
+                if (EditValueChanged != null) EditValueChanged(this, EventArgs.Empty);
+            }
+        }
+        protected override ToolStripItem CreateView(BarItemLink link, bool inMenu)
+        {
+            if (Edit == null) return new ToolStripLabel();
+            BaseEdit ed = (BaseEdit)Edit.CreateEditor();
+            ed.Width = link.Width > 0 ? link.Width : Width;
+            ed.EditValue = editValue;
+            ed.EditValueChanged += (s, e) => { if (!syncing) EditValue = ed.EditValue; };
+            return new ToolStripControlHost(ed) { AutoSize = false, Width = ed.Width, Height = ed.Height };
+        }
+        protected override void ApplyTo(ToolStripItem v)
+        {
+            string t = v.Text;
+            base.ApplyTo(v);
+            if (v is ToolStripControlHost) v.Text = t;
+        }
+    }
+
+    // A drop-down (in a tool bar) or a sub menu (in a menu) holding its item links.
+    public class BarSubItem : BarItem
+    {
+        public BarSubItem() { ItemLinks = new BarItemLinkCollection(this); }
+        public BarSubItem(BarManager manager, string caption) : this() { Caption = caption; manager.Items.Add(this); }
+        public BarItemLinkCollection ItemLinks { get; private set; }
+        public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
+        public void ClearLinks() { ItemLinks.Clear(); }
+        internal void LinksChanged()
+        {
+            foreach (ToolStripDropDownItem v in Views.OfType<ToolStripDropDownItem>().ToList()) Fill(v);
+        }
+        void Fill(ToolStripDropDownItem v)
+        {
+            List<ToolStripItem> old = v.DropDownItems.Cast<ToolStripItem>().ToList();
+            v.DropDownItems.Clear();
+            foreach (ToolStripItem o in old) o.Dispose();
+            v.DropDownItems.AddRange(CreateViews(ItemLinks, true));
+        }
+        protected override ToolStripItem CreateView(BarItemLink link, bool inMenu)
+        {
+            ToolStripDropDownItem v = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem() : new ToolStripDropDownButton();
+            Fill(v);
+            return v;
+        }
+    }
+
+    public class PopupMenu : Component
+    {
+        public PopupMenu() { ItemLinks = new BarItemLinkCollection(this); }
+        public PopupMenu(IContainer container) : this() { container.Add(this); }
+        public BarManager Manager { get; set; }
+        public BarItemLinkCollection ItemLinks { get; private set; }
+        public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
+        public void ClearLinks() { ItemLinks.Clear(); }
+        // Shows the links as a context menu at a screen position.
+        public void ShowPopup(Point screenPos)
+        {
+            ContextMenuStrip cms = new ContextMenuStrip();
+            cms.Items.AddRange(BarItem.CreateViews(ItemLinks, true));
+            cms.Closed += (s, e) => cms.BeginInvoke(new MethodInvoker(cms.Dispose));
+            cms.Show(screenPos);
+        }
+    }
+}
+
+namespace DevExpress.XtraBars.Ribbon
+{
+    public class RibbonForm : XtraForm
+    {
+        public RibbonControl Ribbon { get; set; }
+        public RibbonStatusBar StatusBar { get; set; }
+    }
+
+    // Holds the ribbon's items; it shows as a strip at the top of the form.
+    public class RibbonControl : Panel, ISupportInitialize
+    {
+        public RibbonControl()
+        {
+            Dock = DockStyle.Top;
+            Manager = new BarManager();
+            ExpandCollapseItem = new BarButtonItem();
+            SearchEditItem = new BarEditItem();
+        }
+        public BarManager Manager { get; private set; }
+        public BarItems Items { get { return Manager.Items; } }
+        public BarButtonItem ExpandCollapseItem { get; private set; }
+        public BarEditItem SearchEditItem { get; private set; }
+        public int MaxItemId { get; set; }
+        public RibbonStatusBar StatusBar { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    public class RibbonStatusBar : Panel
+    {
+        public RibbonStatusBar() { Dock = DockStyle.Bottom; }
+        public RibbonControl Ribbon { get; set; }
+    }
+}

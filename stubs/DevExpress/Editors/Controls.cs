@@ -1,0 +1,98 @@
+// Stand-in for DevExpress.XtraEditors.Controls and .Mask (not served by any registry): only what this project calls.
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum ButtonPredefines { Glyph, Ellipsis, Combo, Close, Plus, Minus, Delete, OK, Search, Clear }
+    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
+
+    public class EditorButton
+    {
+        public EditorButton() : this(ButtonPredefines.Ellipsis) { }
+        public EditorButton(ButtonPredefines kind) { Kind = kind; }
+        public ButtonPredefines Kind { get; set; }
+        public string Caption { get; set; } = "";
+        public bool Visible { get; set; } = true;
+        public object Tag { get; set; }
+        internal string Glyph { get { return Caption != "" ? Caption : Kind == ButtonPredefines.Combo ? "▾" : "…"; } }
+    }
+
+    public class EditorButtonCollection : Collection<EditorButton>
+    {
+        public void AddRange(EditorButton[] buttons) { foreach (EditorButton b in buttons) Add(b); }
+    }
+
+    public class LookUpColumnInfo
+    {
+        public LookUpColumnInfo() { }
+        public LookUpColumnInfo(string fieldName) { FieldName = fieldName; Caption = fieldName; }
+        public LookUpColumnInfo(string fieldName, string caption) { FieldName = fieldName; Caption = caption; }
+        public string FieldName { get; set; } = "";
+        public string Caption { get; set; } = "";
+        public bool Visible { get; set; } = true;
+        public int Width { get; set; }
+    }
+
+    public class LookUpColumnInfoCollection : Collection<LookUpColumnInfo>
+    {
+        public LookUpColumnInfo this[string fieldName] { get { return this.FirstOrDefault(c => c.FieldName == fieldName); } }
+        public void AddRange(LookUpColumnInfo[] cols) { foreach (LookUpColumnInfo c in cols) Add(c); }
+    }
+
+    public class CustomDisplayTextEventArgs : EventArgs
+    {
+        public CustomDisplayTextEventArgs(object value, string displayText) { Value = value; DisplayText = displayText; }
+        public object Value { get; private set; }
+        public string DisplayText { get; set; }
+    }
+    public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
+
+    public class ButtonPressedEventArgs : EventArgs
+    {
+        public ButtonPressedEventArgs(EditorButton button) { Button = button; }
+        public EditorButton Button { get; private set; }
+    }
+    public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
+}
+
+namespace DevExpress.XtraEditors.Mask
+{
+    public enum MaskType { None, Simple, Regular, RegEx, Numeric, DateTime, DateTimeAdvancingCaret, TimeSpan, Custom }
+
+    // A text edit accepts a text only when its mask allows it (see Accepts).
+    public class MaskProperties
+    {
+        public MaskType MaskType { get; set; }
+        public string EditMask { get; set; } = "";
+        public bool UseMaskAsDisplayFormat { get; set; }
+        public bool ShowPlaceHolders { get; set; } = true;
+        public bool IgnoreMaskBlank { get; set; } = true;
+        public MaskProperties Clone() { return (MaskProperties)MemberwiseClone(); }
+
+        // Numeric: digits with an optional sign, and a decimal part unless the mask is "d"/"n0".
+        // RegEx: the whole text must match; a partial entry is kept when one more digit or letter would complete it.
+        public bool Accepts(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return true;
+            switch (MaskType)
+            {
+                case MaskType.Numeric:
+                    string m = (EditMask ?? "").ToLowerInvariant();
+                    bool integer = m.StartsWith("d") || m == "n0" || m == "f0";
+                    return Regex.IsMatch(text, integer ? @"^[-+]?\d*$" : @"^[-+]?\d*([.,]\d*)?$");
+                case MaskType.RegEx:
+                case MaskType.Regular:
+                    if (string.IsNullOrEmpty(EditMask)) return true;
+                    Regex r = new Regex("^(?:" + EditMask + ")$");
+                    return r.IsMatch(text) || r.IsMatch(text + "0") || r.IsMatch(text + "a");
+                default:
+                    return true;
+            }
+        }
+    }
+}
