@@ -112,11 +112,14 @@ namespace ObjectSerialization
                 var assembly = System.Reflection.Assembly.Load(m_SourceAssembly);
                 // The type name is the assembly name plus the element's name attribute, so with
                 // assembly "Model" and name "Shape" the lookup is "Model.Shape"; the written
-                // namespace attribute is not consulted, and an unknown type yields null.
+                // namespace attribute is not consulted, and an unknown type yields null unless the
+                // property holds a list, which is built from its declared type.
                 type = assembly.GetType(m_SourceAssembly + "." + element.Attribute("name").Value, false);
+                if (type == null && property != null && typeof(IList).IsAssignableFrom(property.PropertyType)) type = property.PropertyType;
 
                 if (type == null)
                     return null;
+                if (type.IsEnum) return Enum.Parse(type, element.Value);
 
                 // Only types whose first public constructor takes no parameters are built; a type
                 // with no public constructor, or with a parameterised first one, yields null.

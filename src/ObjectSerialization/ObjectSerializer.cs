@@ -209,7 +209,7 @@ namespace ObjectSerialization
         }
 
         /// <summary>
-        /// int, ulong and double are formatted with the invariant culture, so 1.5 stays 1.5 rather
+        /// int, ulong, double and float are formatted with the invariant culture, so 1.5 stays 1.5 rather
         /// than 1,5. Every other type uses its default ToString, which is the text
         /// ObjectDeserializer parses back for Point, Size and Color.
         /// </summary>
@@ -229,6 +229,9 @@ namespace ObjectSerialization
                     break;
                 case "Double":
                     value = ((double)propertyValue).ToString(CultureInfo.InvariantCulture);
+                    break;
+                case "Single":
+                    value = ((float)propertyValue).ToString(CultureInfo.InvariantCulture);
                     break;
 
                 default:

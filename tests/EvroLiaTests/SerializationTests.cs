@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using EvroLia;
+using ObjectSerialization;
+using Xunit;
+
+namespace EvroLiaTests
+{
+    public enum Shade { Light, Dark }
+
+    [Serializable]
+    public class Part
+    {
+        public string Name { get; set; }
+    }
+
+    [Serializable]
+    public class Drawing
+    {
+        public List<Part> Parts { get; set; } = new List<Part>();
+        public Shade Shade { get; set; }
+        public Point Origin { get; set; }
+        public Color Pen { get; set; }
+        public Part Main { get; set; }
+        [SerializeIgnore] public string Secret { get; set; }
+    }
+
+    public class SerializationTests
+    {
+        [Fact]
+        public void Graph_RoundTrips_SharedReferenceOnce()
+        {
+            var d = new Drawing { Shade = Shade.Dark, Origin = new Point(10, -20), Pen = Color.FromArgb(255, 10, 20, 30), Secret = "pw" };
+            d.Parts.Add(new Part { Name = "a" });
+            d.Parts.Add(new Part { Name = "b" });
+            d.Main = d.Parts[1];
+
+            MemoryStream ms = ilLIB.SerializeObject(d);
+            Assert.DoesNotContain("Secret", new StreamReader(new MemoryStream(ms.ToArray())).ReadToEnd());
+
+            var back = (Drawing)new ObjectDeserializer("EvroLiaTests").Deserialize(ms);
+            Assert.Equal(new[] { "a", "b" }, back.Parts.ConvertAll(p => p.Name));
+            Assert.Equal(Shade.Dark, back.Shade);
+            Assert.Equal(new Point(10, -20), back.Origin);
+            Assert.Equal(Color.FromArgb(255, 10, 20, 30), back.Pen);
+            Assert.Same(back.Parts[1], back.Main);
+            Assert.Null(back.Secret);
+        }
+
+        [Fact]
+        public void NamedColor_RoundTrips()
+        {
+            var back = (Drawing)new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new Drawing { Pen = Color.Red }));
+            Assert.Equal(Color.Red, back.Pen);
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ClosedXML.Excel;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using EvaluateOnXls;
+using EvroLia;
+using Xunit;
+
+namespace XlsAndStylesTests
+{
+    // Drives the modal dialog from the UI thread: each Idle tick closes an open message box
+    // (keeping its text) or runs the next step on the shown dialog.
+    public class EvalOnXlsFrmTests : IDisposable
+    {
+        readonly string m_SavedRecent = ilAppSettings.AppSettings.RecentXlsFormulae;
+        readonly List<string> m_Messages = new List<string>();
+
+        public void Dispose()
+        {
+            ilAppSettings.AppSettings.RecentXlsFormulae = m_SavedRecent;
+            ilAppSettings.AppSettings.Save();
+        }
+
+        static List<EvalOnXlsAppFld> Fields()
+        {
+            return new List<EvalOnXlsAppFld> {
+                new EvalOnXlsAppFld { Code = "F1", Name = "Width", Value = 2.0 },
+                new EvalOnXlsAppFld { Code = "F2", Name = "Height", Value = 0.0 } };
+        }
+
+        static T Get<T>(Form frm, string name)
+        {
+            for (Type t = frm.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo fi = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (fi != null) return (T)fi.GetValue(frm);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        static List<BarItem> Menu(Form frm, string name)
+        {
+            return Get<BarSubItem>(frm, name).ItemLinks.Select(l => l.Item).ToList();
+        }
+
+        string Run(params Action<Form>[] steps)
+        {
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(steps);
+            bool busy = false;
+            EventHandler idle = (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is EvalOnXlsFrm) && f.Visible);
+                if (box != null)
+                {
+                    FieldInfo fi = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    m_Messages.Add(fi != null ? (string)fi.GetValue(box) : box.Text);
+                    box.Close();
+                    return;
+                }
+                Form frm = Application.OpenForms.OfType<EvalOnXlsFrm>().FirstOrDefault(f => f.Visible);
+                if (frm == null || busy || queue.Count == 0) return;
+                busy = true;
+                try { queue.Dequeue()(frm); }
+                finally { busy = false; }
+            };
+            Application.Idle += idle;
+            try { return EvalOnXlsFrm.GetXlsFormula(Guid.Empty, "XlsAndStylesTests", Fields()); }
+            finally { Application.Idle -= idle; }
+        }
+
+        [Fact]
+        public void BuildsMenusAndReturnsStoredFormulaOnOk()
+        {
+            ilAppSettings.AppSettings.RecentXlsFormulae = "#F1#+1";
+            string ls = ILStandardLIB.ilStandardLIB.ListSeparator4View.ToString();
+            string result = Run(frm =>
+            {
+                Assert.Equal(new[] { "Width", "Height" }, Menu(frm, "bbiColumns").Select(i => i.Caption));
+                string xlsx = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "XLSFunctions.xlsx");
+                int functions;
+                using (XLWorkbook wb = new XLWorkbook(xlsx)) functions = wb.Worksheet(1).RowsUsed().Count() - 1;
+                List<BarItem> funcs = Menu(frm, "bbiFunctions");
+                Assert.Equal(functions, funcs.Count);
+                Assert.Equal("SUM", funcs[0].Name);
+                Assert.Equal("SUM(a" + ls + "b)", funcs[0].Caption);
+                Assert.Equal(new[] { "&&", "+", "-", "*", "^", "/", "(", ")", "%", ls }, Menu(frm, "bbiOperators").Select(i => i.Caption));
+                Assert.Equal(new[] { "#Width#+1", "Clear" }, Menu(frm, "bbiResent").Select(i => i.Caption));
+
+                Menu(frm, "bbiColumns")[0].PerformClick();
+                Menu(frm, "bbiOperators")[3].PerformClick();
+                Menu(frm, "bbiColumns")[1].PerformClick();
+                Assert.Equal("#Width# * #Height#", Get<MemoEdit>(frm, "meFormulae").Text);
+                Get<SimpleButton>(frm, "btnOk").PerformClick();
+            });
+            Assert.Equal("#F1# * #F2#", result);
+            Assert.Equal("#F1# * #F2#$$$#F1#+1", ilAppSettings.AppSettings.RecentXlsFormulae);
+            Assert.Empty(m_Messages);
+        }
+
+        [Fact]
+        public void RecentKeepsFifteenWithoutCaseDuplicates()
+        {
+            ilAppSettings.AppSettings.RecentXlsFormulae = string.Join("$$$", Enumerable.Range(1, 15).Select(i => "#F1#+" + i));
+            Action<Form> ok = frm => Get<SimpleButton>(frm, "btnOk").PerformClick();
+            Run(frm => Get<MemoEdit>(frm, "meFormulae").Text = "SUM(#Width#)", ok);
+            List<string> recent = ilAppSettings.AppSettings.RecentXlsFormulae.Split(new[] { "$$$" }, StringSplitOptions.None).ToList();
+            Assert.Equal(15, recent.Count);
+            Assert.Equal("SUM(#F1#)", recent[0]);
+            Assert.Equal("#F1#+14", recent[14]);
+
+            Run(frm => Get<MemoEdit>(frm, "meFormulae").Text = "sum(#Width#)", ok);
+            recent = ilAppSettings.AppSettings.RecentXlsFormulae.Split(new[] { "$$$" }, StringSplitOptions.None).ToList();
+            Assert.Equal(15, recent.Count);
+            Assert.Equal("sum(#F1#)", recent[0]);
+            Assert.DoesNotContain("SUM(#F1#)", recent);
+        }
+
+        [Fact]
+        public void FailingFormulaShowsErrorAndKeepsDialogOpen()
+        {
+            bool stillOpen = false;
+            string result = Run(
+                frm => { Get<MemoEdit>(frm, "meFormulae").Text = "#Width#/#Height#"; Get<SimpleButton>(frm, "btnOk").PerformClick(); },
+                frm => { stillOpen = frm.Visible; Get<SimpleButton>(frm, "btnCancel").PerformClick(); });
+            Assert.Null(result);
+            Assert.True(stillOpen);
+            Assert.Equal(new[] { "#DIV/0!" }, m_Messages);
+        }
+
+        [Fact]
+        public void ClearEmptiesRecentList()
+        {
+            ilAppSettings.AppSettings.RecentXlsFormulae = "#F1#+1$$$#F2#+2";
+            bool enabledAfter = true;
+            Run(frm =>
+            {
+                Get<BarButtonItem>(frm, "bbiClearRecent").PerformClick();
+                enabledAfter = Get<BarSubItem>(frm, "bbiResent").Enabled;
+                Get<SimpleButton>(frm, "btnCancel").PerformClick();
+            });
+            Assert.Equal("", ilAppSettings.AppSettings.RecentXlsFormulae);
+            Assert.False(enabledAfter);
+        }
+    }
+}
