@@ -469,15 +469,15 @@ namespace EvroLia.DataStores {
 					// MaxSize text becomes a text BLOB with no length. Otherwise it is a sized
 					// VARCHAR in UNICODE_FSS.
 					return clmn.MaxSize? 
-						string.Format( "{0} BLOB SUB_TYPE TEXT {1} {2}", clmn.Name, notNullStr, clmn.DefaultStr):
+						string.Format( "{0} BLOB SUB_TYPE TEXT {2} {1}", clmn.Name, notNullStr, clmn.DefaultStr):
 						string.Format( "{0} VARCHAR({1}) CHARACTER SET UNICODE_FSS {2} {3}", clmn.Name, clmn.Size, clmn.DefaultStr, notNullStr);
 
 				case DBTableColumnType.ctInt16:
-					return string.Format( "{0} smallint {1} {2}", clmn.Name, notNullStr, clmn.DefaultStr);
+					return string.Format( "{0} smallint {2} {1}", clmn.Name, notNullStr, clmn.DefaultStr);
 				case DBTableColumnType.ctInt32:
-					return string.Format( "{0} integer {1} {2}", clmn.Name, notNullStr, clmn.DefaultStr);
+					return string.Format( "{0} integer {2} {1}", clmn.Name, notNullStr, clmn.DefaultStr);
 				case DBTableColumnType.ctDouble:
-					return string.Format( "{0} DOUBLE PRECISION {1} {2}", clmn.Name, notNullStr, clmn.DefaultStr);
+					return string.Format( "{0} DOUBLE PRECISION {2} {1}", clmn.Name, notNullStr, clmn.DefaultStr);
 				case DBTableColumnType.ctGuid:
 					return string.Format( "{0} char(16) character set octets {1}", clmn.Name, notNullStr);
 
