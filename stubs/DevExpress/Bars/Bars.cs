@@ -39,7 +39,7 @@ namespace DevExpress.XtraBars
         public BarCollection Bars { get; private set; }
         public BarItems Items { get; private set; }
         public List<BarDockControl> DockControls { get; } = new List<BarDockControl>();
-        public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
+        public List<BarManagerCategory> Categories { get; } = new List<BarManagerCategory>();
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public Control Form { get { return form; } set { form = value; Changed(); } }
         public Bar MainMenu { get; set; }
@@ -94,6 +94,7 @@ namespace DevExpress.XtraBars
                     extent += vertical ? ts.PreferredSize.Width : ts.PreferredSize.Height;
                 }
                 if (vertical) dc.Width = extent; else dc.Height = extent;
+                dc.Visible = extent > 0;
             }
         }
     }
@@ -120,7 +121,6 @@ namespace DevExpress.XtraBars
         internal BarItems(BarManager manager) { this.manager = manager; }
         public new int Add(BarItem item) { base.Add(item); return Count - 1; }
         public void AddRange(BarItem[] items) { foreach (BarItem i in items) Add(i); }
-        public BarItem this[string name] { get { return this.FirstOrDefault(i => i.Name == name); } }
         protected override void InsertItem(int index, BarItem item) { base.InsertItem(index, item); item.Manager = manager; }
         protected override void RemoveItem(int index)
         {
@@ -149,8 +149,6 @@ namespace DevExpress.XtraBars
         bool visible = true;
         BarDockStyle dockStyle = BarDockStyle.Top;
         public Bar() { ItemLinks = new BarItemLinkCollection(this); }
-        public Bar(BarManager manager) : this() { manager.Bars.Add(this); }
-        public Bar(BarManager manager, string name) : this() { BarName = name; Text = name; manager.Bars.Add(this); }
         public BarManager Manager { get; internal set; }
         public string BarName { get; set; } = "";
         public string Text { get; set; } = "";
@@ -228,17 +226,9 @@ namespace DevExpress.XtraBars
 
     public class BarManagerCategory
     {
-        public BarManagerCategory() : this("", Guid.NewGuid()) { }
         public BarManagerCategory(string name, Guid guid) { Name = name; Guid = guid; }
         public string Name { get; set; }
         public Guid Guid { get; set; }
-        public string Caption { get { return Name; } }
-    }
-
-    public class BarManagerCategoryCollection : Collection<BarManagerCategory>
-    {
-        public BarManagerCategory this[string name] { get { return this.FirstOrDefault(c => c.Name == name); } }
-        public void AddRange(BarManagerCategory[] cats) { foreach (BarManagerCategory c in cats) Add(c); }
     }
 
     // An item shows as one ToolStripItem per link on view; its settings are copied to every view when they change.
@@ -249,6 +239,7 @@ namespace DevExpress.XtraBars
         BarItemVisibility visibility;
         int imageIndex = -1;
         protected readonly List<ToolStripItem> Views = new List<ToolStripItem>();
+        readonly Dictionary<ToolStripItem, ToolStripSeparator> separators = new Dictionary<ToolStripItem, ToolStripSeparator>();
         public BarItem() { ItemAppearance.Changed += (s, e) => UpdateViews(); }
         public BarManager Manager { get; internal set; }
         internal List<BarItemLink> Links { get; } = new List<BarItemLink>();
@@ -278,11 +269,12 @@ namespace DevExpress.XtraBars
             List<ToolStripItem> l = new List<ToolStripItem>();
             foreach (BarItemLink link in links)
             {
-                if (link.BeginGroup && l.Count > 0) l.Add(new ToolStripSeparator());
-                ToolStripItem v = link.Item.CreateView(link, inMenu);
-                link.Item.Views.Add(v);
-                v.Disposed += (s, e) => link.Item.Views.Remove(v);
-                link.Item.ApplyTo(v);
+                BarItem item = link.Item;
+                ToolStripItem v = item.CreateView(link, inMenu);
+                if (link.BeginGroup && l.Count > 0) { ToolStripSeparator sep = new ToolStripSeparator(); l.Add(sep); item.separators[v] = sep; }
+                item.Views.Add(v);
+                v.Disposed += (s, e) => { item.Views.Remove(v); item.separators.Remove(v); };
+                item.ApplyTo(v);
                 l.Add(v);
             }
             return l.ToArray();
@@ -310,6 +302,8 @@ namespace DevExpress.XtraBars
             v.ToolTipText = hint;
             v.Enabled = enabled;
             v.Available = visibility != BarItemVisibility.Never && visibility != BarItemVisibility.OnlyInCustomizing;
+            ToolStripSeparator sep;
+            if (separators.TryGetValue(v, out sep)) sep.Available = v.Available;
             if (ItemAppearance.Font != null) v.Font = ItemAppearance.Font;
             ImageList il = Manager == null ? null : Manager.Images as ImageList;
             if (il != null && imageIndex >= 0 && imageIndex < il.Images.Count) v.Image = il.Images[imageIndex];
@@ -318,15 +312,11 @@ namespace DevExpress.XtraBars
 
     public class BarButtonItem : BarItem
     {
-        public BarButtonItem() { }
-        public BarButtonItem(BarManager manager, string caption) { Caption = caption; manager.Items.Add(this); }
     }
 
     public class BarCheckItem : BarItem
     {
         bool isChecked;
-        public BarCheckItem() { }
-        public BarCheckItem(BarManager manager, bool check) { isChecked = check; manager.Items.Add(this); }
         public CheckBoxVisibility CheckBoxVisibility { get; set; }
         public event ItemClickEventHandler CheckedChanged;
         public bool Checked
@@ -395,7 +385,6 @@ namespace DevExpress.XtraBars
     public class BarSubItem : BarItem
     {
         public BarSubItem() { ItemLinks = new BarItemLinkCollection(this); }
-        public BarSubItem(BarManager manager, string caption) : this() { Caption = caption; manager.Items.Add(this); }
         public BarItemLinkCollection ItemLinks { get; private set; }
         public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
         public void ClearLinks() { ItemLinks.Clear(); }
@@ -425,7 +414,6 @@ namespace DevExpress.XtraBars
         public BarManager Manager { get; set; }
         public BarItemLinkCollection ItemLinks { get; private set; }
         public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
-        public void ClearLinks() { ItemLinks.Clear(); }
         // Shows the links as a context menu at a screen position.
         public void ShowPopup(Point screenPos)
         {

@@ -16,10 +16,8 @@ namespace DevExpress.XtraEditors.Controls
         public EditorButton() : this(ButtonPredefines.Ellipsis) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; }
         public ButtonPredefines Kind { get; set; }
-        public string Caption { get; set; } = "";
         public bool Visible { get; set; } = true;
-        public object Tag { get; set; }
-        internal string Glyph { get { return Caption != "" ? Caption : Kind == ButtonPredefines.Combo ? "▾" : "…"; } }
+        internal string Glyph { get { return Kind == ButtonPredefines.Combo ? "▾" : "…"; } }
     }
 
     public class EditorButtonCollection : Collection<EditorButton>
@@ -31,17 +29,13 @@ namespace DevExpress.XtraEditors.Controls
     {
         public LookUpColumnInfo() { }
         public LookUpColumnInfo(string fieldName) { FieldName = fieldName; Caption = fieldName; }
-        public LookUpColumnInfo(string fieldName, string caption) { FieldName = fieldName; Caption = caption; }
         public string FieldName { get; set; } = "";
         public string Caption { get; set; } = "";
         public bool Visible { get; set; } = true;
-        public int Width { get; set; }
     }
 
     public class LookUpColumnInfoCollection : Collection<LookUpColumnInfo>
     {
-        public LookUpColumnInfo this[string fieldName] { get { return this.FirstOrDefault(c => c.FieldName == fieldName); } }
-        public void AddRange(LookUpColumnInfo[] cols) { foreach (LookUpColumnInfo c in cols) Add(c); }
     }
 
     public class CustomDisplayTextEventArgs : EventArgs
@@ -71,7 +65,6 @@ namespace DevExpress.XtraEditors.Mask
         public string EditMask { get; set; } = "";
         public bool UseMaskAsDisplayFormat { get; set; }
         public bool ShowPlaceHolders { get; set; } = true;
-        public bool IgnoreMaskBlank { get; set; } = true;
         public MaskProperties Clone() { return (MaskProperties)MemberwiseClone(); }
 
         // Numeric: digits with an optional sign, and a decimal part unless the mask is "d"/"n0".

@@ -32,6 +32,9 @@ namespace DevExpress.XtraEditors
             inner.Dock = DockStyle.Fill;
             inner.Click += (s, e) => OnClick(e);
             inner.DoubleClick += (s, e) => OnDoubleClick(e);
+            inner.KeyDown += (s, e) => OnKeyDown(e);
+            inner.KeyPress += (s, e) => OnKeyPress(e);
+            inner.KeyUp += (s, e) => OnKeyUp(e);
             Controls.Add(inner);
         }
         internal virtual void ApplyProperties()
@@ -119,12 +122,6 @@ namespace DevExpress.XtraEditors
             get { return Inner is TextBoxBase ? ((TextBoxBase)Inner).SelectionStart : Inner is ComboBox ? ((ComboBox)Inner).SelectionStart : 0; }
             set { if (Inner is TextBoxBase) ((TextBoxBase)Inner).SelectionStart = value; else if (Inner is ComboBox) ((ComboBox)Inner).SelectionStart = value; }
         }
-        public int SelectionLength
-        {
-            get { return Inner is TextBoxBase ? ((TextBoxBase)Inner).SelectionLength : 0; }
-            set { if (Inner is TextBoxBase) ((TextBoxBase)Inner).SelectionLength = value; }
-        }
-        public void SelectAll() { if (Inner is TextBoxBase) ((TextBoxBase)Inner).SelectAll(); }
     }
 
     public class MemoEdit : TextEdit
@@ -263,7 +260,7 @@ namespace DevExpress.XtraEditors
             syncing = true;
             Combo.BeginUpdate();
             Combo.Items.Clear();
-            Combo.Items.Add(new Entry { Value = null, Text = p.NullText });
+            Combo.Items.Add(new Entry { Value = null, Text = "" });
             DataTable t = p.Table;
             if (t != null && t.Columns.Contains(p.ValueMember))
                 foreach (DataRow r in p.Rows)
@@ -283,7 +280,6 @@ namespace DevExpress.XtraEditors
             Combo.SelectedIndex = Combo.Items.Count > 0 ? i : -1;
             syncing = false;
         }
-        public object GetSelectedDataRow() { return Properties.GetRowByKeyValue(editValue); }
     }
 
     public class DateEdit : ButtonEdit
@@ -301,7 +297,6 @@ namespace DevExpress.XtraEditors
             return dp;
         }
         internal override void ApplyProperties() { base.ApplyProperties(); Picker.Enabled = !Properties.ReadOnly; }
-        public DateTime DateTime { get { return editValue is DateTime ? (DateTime)editValue : DateTime.MinValue; } set { EditValue = value; } }
         protected override void ShowValue()
         {
             syncing = true;
@@ -359,7 +354,6 @@ namespace DevExpress.XtraEditors
         public PictureEdit() : this(new RepositoryItemPictureEdit()) { }
         protected PictureEdit(RepositoryItem p) { Size = new Size(100, 96); SetInner(new PictureBox()); SetProperties(p); }
         public new RepositoryItemPictureEdit Properties { get { return (RepositoryItemPictureEdit)base.Properties; } }
-        public Image Image { get { return ((PictureBox)Inner).Image; } set { EditValue = value; } }
         internal override void ApplyProperties()
         {
             base.ApplyProperties();

@@ -21,7 +21,7 @@ namespace DevExpress.XtraEditors
         public FormBorderEffect FormBorderEffect { get; set; }
         public bool CloseBox { get { return ControlBox; } set { ControlBox = value; } }
         public UserLookAndFeel LookAndFeel { get; private set; }
-        protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault(ForeColor, BackColor) { Font = Font }; } }
+        protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault { ForeColor = ForeColor, BackColor = BackColor, Font = Font }; } }
     }
 
     public class XtraUserControl : UserControl
@@ -33,12 +33,7 @@ namespace DevExpress.XtraEditors
     public static class XtraMessageBox
     {
         public static DialogResult Show(string text) { return MessageBox.Show(text); }
-        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) { return MessageBox.Show(text, caption, buttons); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton) { return MessageBox.Show(text, caption, buttons, icon, defaultButton); }
-        public static DialogResult Show(IWin32Window owner, string text) { return MessageBox.Show(owner, text); }
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(owner, text, caption, buttons, icon); }
     }
 
     public class SimpleButton : Button
@@ -84,18 +79,13 @@ namespace DevExpress.XtraEditors
 
 namespace DevExpress.LookAndFeel
 {
-    public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, WindowsXP, Skin }
-
     // Keeps the skin name; the controls draw with the WinForms look.
     public class UserLookAndFeel
     {
         public static UserLookAndFeel Default { get; } = new UserLookAndFeel(null);
-        public UserLookAndFeel(object owner) { Owner = owner; }
-        public object Owner { get; private set; }
-        public string SkinName { get; set; } = "";
-        public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
-        public bool UseDefaultLookAndFeel { get; set; } = true;
-        public void SetSkinStyle(string skinName) { SkinName = skinName; UseDefaultLookAndFeel = this == Default; }
+        public UserLookAndFeel(object owner) { }
+        public string SkinName { get; private set; } = "";
+        public void SetSkinStyle(string skinName) { SkinName = skinName; }
     }
 }
 
@@ -107,7 +97,6 @@ namespace DevExpress.XtraWaitForm
         public WaitForm() { FormBorderStyle = FormBorderStyle.None; ShowInTaskbar = false; StartPosition = FormStartPosition.CenterScreen; TopMost = true; }
         public virtual void SetCaption(string caption) { Text = caption; }
         public virtual void SetDescription(string description) { }
-        public virtual void ProcessCommand(Enum cmd, object arg) { }
     }
 }
 
@@ -124,8 +113,6 @@ namespace DevExpress.XtraSplashScreen
             this.parentForm = parentForm;
             formType = splashFormType;
         }
-        public bool IsSplashFormVisible { get { return waitForm != null && waitForm.Visible; } }
-        public Form ParentForm { get { return parentForm; } }
         public void ShowWaitForm()
         {
             if (waitForm != null) return;

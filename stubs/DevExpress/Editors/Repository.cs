@@ -44,6 +44,7 @@ namespace DevExpress.XtraEditors.Repository
         {
             RepositoryItem c = (RepositoryItem)MemberwiseClone();
             c.OwnerEdit = null;
+            c.Site = null;
             return c;
         }
         protected virtual string FormatValue(object value)
@@ -145,7 +146,6 @@ namespace DevExpress.XtraEditors.Repository
         public string ValueMember { get; set; } = "";
         public string DisplayMember { get; set; } = "";
         public LookUpColumnInfoCollection Columns { get; private set; } = new LookUpColumnInfoCollection();
-        public string NullText { get; set; } = "";
         protected override BaseEdit NewEditor() { return new LookUpEdit(); }
         internal DataTable Table
         {
@@ -173,7 +173,7 @@ namespace DevExpress.XtraEditors.Repository
         protected override string FormatValue(object value)
         {
             DataRow r = GetRowByKeyValue(value);
-            if (r == null) return value == null || value is DBNull ? NullText : "";
+            if (r == null) return "";
             return Table.Columns.Contains(DisplayMember) ? Convert.ToString(r[DisplayMember]) : Convert.ToString(value);
         }
     }

@@ -370,7 +370,10 @@ namespace DevExpress.XtraGrid.Views.Base
             if (CM == null) return;
             inplace.Close(true);
             Dgv.EndEdit();
+            bool allow = Dgv.AllowUserToAddRows;
+            Dgv.AllowUserToAddRows = false;
             CM.AddNew();
+            Dgv.AllowUserToAddRows = allow;
             FocusedRowHandle = CM.Position;
         }
 

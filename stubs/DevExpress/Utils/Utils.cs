@@ -11,7 +11,6 @@ namespace DevExpress.Utils
     public enum DefaultBoolean { True, False, Default }
     public enum FormatType { None, Numeric, DateTime, Custom }
     public enum HorzAlignment { Default, Near, Center, Far }
-    public enum VertAlignment { Default, Top, Center, Bottom }
     public enum ToolTipType { Default, Standard, SuperTip, Flyout }
 
     public class FormatInfo
@@ -25,13 +24,11 @@ namespace DevExpress.Utils
         public bool UseFont { get; set; }
         public bool UseBackColor { get; set; }
         public bool UseForeColor { get; set; }
-        public bool UseTextOptions { get; set; }
     }
 
     public class TextOptions
     {
         public HorzAlignment HAlignment { get; set; }
-        public VertAlignment VAlignment { get; set; }
     }
 
     // Appearance settings; a control that owns one applies them through Changed.
@@ -57,23 +54,18 @@ namespace DevExpress.Utils
 
     public class AppearanceDefault
     {
-        public AppearanceDefault() { }
-        public AppearanceDefault(Color foreColor, Color backColor) { ForeColor = foreColor; BackColor = backColor; }
         public Color ForeColor { get; set; }
         public Color BackColor { get; set; }
         public Font Font { get; set; }
     }
 
-    // Holds tool tip settings and shows tips for controls through a WinForms ToolTip.
+    // Holds tool tip settings.
     public class ToolTipController : Component
     {
-        readonly ToolTip tip = new ToolTip();
         public ToolTipController() { }
         public ToolTipController(IContainer container) { container.Add(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public ToolTipType ToolTipType { get; set; }
-        public void SetToolTip(Control c, string text) { tip.SetToolTip(c, text); }
-        protected override void Dispose(bool disposing) { if (disposing) tip.Dispose(); base.Dispose(disposing); }
     }
 }
 
@@ -83,19 +75,15 @@ namespace DevExpress.Utils.Menu
     public class DXMenuItem
     {
         public DXMenuItem() { }
-        public DXMenuItem(string caption) { Caption = caption; }
-        public DXMenuItem(string caption, EventHandler click) : this(caption) { if (click != null) Click += click; }
+        public DXMenuItem(string caption, EventHandler click) { Caption = caption; if (click != null) Click += click; }
         public string Caption { get; set; } = "";
         public object Tag { get; set; }
         public bool BeginGroup { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public Image Image { get; set; }
         public event EventHandler Click;
         public void PerformClick() { if (Click != null) Click(this, EventArgs.Empty); }
         public virtual ToolStripItem CreateToolStripItem()
         {
-            ToolStripMenuItem mi = new ToolStripMenuItem(Caption, Image) { Enabled = Enabled, Visible = Visible, Tag = this };
+            ToolStripMenuItem mi = new ToolStripMenuItem(Caption) { Tag = this };
             mi.Click += (s, e) => PerformClick();
             return mi;
         }
@@ -105,8 +93,6 @@ namespace DevExpress.Utils.Menu
 
     public class DXSubMenuItem : DXMenuItem
     {
-        public DXSubMenuItem() { }
-        public DXSubMenuItem(string caption) : base(caption) { }
         public DXMenuItemCollection Items { get; } = new DXMenuItemCollection();
         public override ToolStripItem CreateToolStripItem()
         {
@@ -129,8 +115,6 @@ namespace DevExpress.Utils.Menu
 
     public class DXPopupMenu : DXSubMenuItem
     {
-        public DXPopupMenu() { }
-        public DXPopupMenu(string caption) : base(caption) { }
         // Shows the items at pos (client coordinates of control).
         public void ShowPopup(Control control, Point pos)
         {
