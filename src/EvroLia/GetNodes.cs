@@ -20,8 +20,10 @@ namespace EvroLia {
             } else {
                 if (node.Level > m_Level)
                     Nodes.Add(node);
-                else
+                else {
                     m_Level = -1;
+                    Execute(node);
+                }
             }
         }
     }

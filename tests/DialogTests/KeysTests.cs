@@ -1,0 +1,81 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using EvroLia;
+using ILStandardLIB;
+using Xunit;
+
+namespace DialogTests
+{
+    [Collection("ui")]
+    public class KeysTests
+    {
+        // Sends a key press to a control as the window system does: WM_KEYDOWN, WM_CHAR (none for '\0'), WM_KEYUP.
+        static void Press(Control c, Keys key, char ch)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (int[] msg in new[] { new[] { 0x100, (int)key }, new[] { 0x102, (int)ch }, new[] { 0x101, (int)key } }.Where(m => m[1] != 0))
+                wndProc.Invoke(c, new object[] { Message.Create(c.Handle, msg[0], (IntPtr)msg[1], IntPtr.Zero) });
+        }
+
+        [Fact]
+        public void NumpadDecimalTypesTheUsersSeparator()
+        {
+            CultureInfo keep = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                object num = null, text = null;
+                Action<InputValueFrm, string> type = (f, expected) =>
+                {
+                    TextBox tb = f.teValue.Controls.OfType<TextBox>().Single();
+                    Press(tb, Keys.D1, '1');
+                    Press(tb, Keys.Decimal, '.');
+                    Press(tb, Keys.OemPeriod, '.');
+                    Press(tb, Keys.D5, '5');
+                    Assert.Equal(expected, f.teValue.Text);
+                    Ui.Get<SimpleButton>(f, "sbOK").PerformClick();
+                };
+                // The number's mask rejects the typed '.', plain text keeps it.
+                Ui.Drive<InputValueFrm>(() => InputValueFrm.GetValue("P", "L", "D", false, 0, ref num), f => type(f, "1,5"));
+                Ui.Drive<InputValueFrm>(() => InputValueFrm.GetValue("P", "L", "", false, 0, ref text), f => type(f, "1,.5"));
+                Assert.Equal(1.5, num);
+                Assert.Equal("1,.5", text);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = keep; }
+        }
+
+        [Fact]
+        public void F12OpensLocalizeFrmOnlyInLocalizationMode()
+        {
+            object v = null;
+            string filter = null;
+            int opened = 0;
+            try
+            {
+                Ui.Drive<InputValueFrm>(() => InputValueFrm.GetValue("P", "L", "", false, 0, ref v), f =>
+                {
+                    TextBox tb = f.teValue.Controls.OfType<TextBox>().Single();
+                    Press(tb, Keys.F12, '\0');
+                    ilStandardLIB.LocalizationMode = true;
+                    Ui.Drive<LocalizeFrm>(() => Press(tb, Keys.F12, '\0'), lf =>
+                    {
+                        opened = Application.OpenForms.OfType<LocalizeFrm>().Count();
+                        filter = ((DataView)Ui.Get<GridControl>(lf, "xgcUser").DataSource).RowFilter;
+                        lf.Close();
+                    });
+                    Ui.Get<SimpleButton>(f, "sbCancel").PerformClick();
+                });
+            }
+            finally { ilStandardLIB.LocalizationMode = false; }
+            Assert.Equal(1, opened);
+            Assert.Equal("(Categ IN ('InputValueFrm'))", filter);
+        }
+    }
+}
