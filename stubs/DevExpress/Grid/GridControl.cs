@@ -73,7 +73,6 @@ namespace DevExpress.XtraGrid
 
         internal void Bind()
         {
-            if (updating > 0) return;
             if (CM != null) CM.ListChanged -= ListChanged;
             CM = null;
             if (dataSource != null)
@@ -82,9 +81,11 @@ namespace DevExpress.XtraGrid
                 CM = (CurrencyManager)BindingContext[dataSource, dataMember];
                 CM.ListChanged += ListChanged;
             }
+            ColumnView v = mainView as ColumnView;
+            // Within BeginUpdate the view still gets its columns, so callers can set them up before EndUpdate.
+            if (updating > 0) { if (v != null && CM != null) v.OnBind(); return; }
             Dgv.DataSource = null;
             Dgv.DataMember = dataMember;
-            ColumnView v = mainView as ColumnView;
             if (v != null) v.OnBind();
             Dgv.DataSource = dataSource;
         }
@@ -111,15 +112,14 @@ namespace DevExpress.XtraGrid
         internal readonly ToolStripButton Item;
         internal NavigatorButton(string text, string hint) { Item = new ToolStripButton(text) { ToolTipText = hint }; }
         public bool Visible { get { return Item.Available; } set { Item.Available = value; } }
-        public string Hint { get { return Item.ToolTipText; } }
     }
 
     public class NavigatorButtons
     {
-        public NavigatorButton First { get; } = new NavigatorButton("|<", "First");
-        public NavigatorButton Prev { get; } = new NavigatorButton("<", "Previous");
-        public NavigatorButton Next { get; } = new NavigatorButton(">", "Next");
-        public NavigatorButton Last { get; } = new NavigatorButton(">|", "Last");
+        internal NavigatorButton First { get; } = new NavigatorButton("|<", "First");
+        internal NavigatorButton Prev { get; } = new NavigatorButton("<", "Previous");
+        internal NavigatorButton Next { get; } = new NavigatorButton(">", "Next");
+        internal NavigatorButton Last { get; } = new NavigatorButton(">|", "Last");
         public NavigatorButton Append { get; } = new NavigatorButton("+", "Append");
         public NavigatorButton Remove { get; } = new NavigatorButton("-", "Delete");
     }

@@ -55,6 +55,7 @@ namespace DevExpress.XtraGrid.Views.Base
         static readonly RepositoryItemCheckEdit boolItem = new RepositoryItemCheckEdit();
         GridControl grid;
         InplaceEditor inplace;
+        bool inRowValidating, cancelRequested, suppressValidation;
         public GridColumnCollection Columns { get; private set; }
         public OptionsBehavior OptionsBehavior { get; } = new OptionsBehavior();
         public OptionsSelection OptionsSelection { get; } = new OptionsSelection();
@@ -218,9 +219,14 @@ namespace DevExpress.XtraGrid.Views.Base
             };
             dgv.RowValidating += (s, e) =>
             {
-                DataRowView drv = RowObject(e.RowIndex) as DataRowView;
-                bool dirty = dgv.IsCurrentRowDirty || (drv != null && (drv.IsEdit || drv.IsNew));
-                if (dirty && !ValidateRowAt(e.RowIndex)) e.Cancel = true;
+                if (suppressValidation || !RowDirty(e.RowIndex)) return;
+                inRowValidating = true;
+                try { if (!ValidateRowAt(e.RowIndex)) e.Cancel = true; }
+                finally { inRowValidating = false; }
+                if (!cancelRequested) return;
+                // A row cancelled from ValidateRow is dropped once the DataGridView has left this event.
+                e.Cancel = true;
+                grid.BeginInvoke((Action)DropCurrentRow);
             };
             dgv.MouseUp += (s, e) =>
             {
@@ -274,6 +280,12 @@ namespace DevExpress.XtraGrid.Views.Base
             return s;
         }
 
+        bool RowDirty(int rowHandle)
+        {
+            DataRowView drv = RowObject(rowHandle) as DataRowView;
+            return (Dgv.CurrentCellAddress.Y == rowHandle && Dgv.IsCurrentRowDirty) || (drv != null && (drv.IsEdit || drv.IsNew));
+        }
+
         bool ValidateRowAt(int rowHandle)
         {
             if (ValidateRow == null) return true;
@@ -306,9 +318,15 @@ namespace DevExpress.XtraGrid.Views.Base
                 DataGridView dgv = Dgv;
                 if (dgv == null || value < 0 || value >= dgv.Rows.Count) return;
                 int[] sel = dgv.MultiSelect ? GetSelectedRows() : null;
-                if (value < DataRowCount) CM.Position = value;
-                DataGridViewColumn dc = dgv.CurrentCell != null ? dgv.Columns[dgv.CurrentCell.ColumnIndex] : dgv.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
-                if (dc != null) dgv.CurrentCell = dgv.Rows[value].Cells[dc.Index];
+                int x = dgv.CurrentCellAddress.X;
+                DataGridViewColumn dc = x >= 0 && x < dgv.Columns.Count && dgv.Columns[x].Visible ? dgv.Columns[x] : dgv.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                int cur = dgv.CurrentCellAddress.Y;
+                if (cur >= 0 && cur != value && RowDirty(cur) && !ValidateRowAt(cur)) return;
+                if (value >= dgv.Rows.Count) return;
+                suppressValidation = true;
+                try { if (dc != null) dgv.CurrentCell = dgv.Rows[value].Cells[dc.Index]; }
+                finally { suppressValidation = false; }
+                if (dgv.CurrentCellAddress.Y != value && value < DataRowCount) CM.Position = value;
                 if (sel == null) { dgv.Rows[value].Selected = true; return; }
                 dgv.ClearSelection();
                 foreach (int r in sel) dgv.Rows[r].Selected = true;
@@ -317,7 +335,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public GridColumn FocusedColumn
         {
-            get { return Dgv == null || Dgv.CurrentCell == null ? null : ColumnAt(Dgv.CurrentCell.ColumnIndex); }
+            get { return Dgv == null ? null : ColumnAt(Dgv.CurrentCellAddress.X); }
             set { int r = FocusedRowHandle; if (r >= 0 && value != null && value.Visible) Dgv.CurrentCell = Dgv.Rows[r].Cells[value.DgvColumn.Index]; }
         }
 
@@ -370,6 +388,8 @@ namespace DevExpress.XtraGrid.Views.Base
             if (CM == null) return;
             inplace.Close(true);
             Dgv.EndEdit();
+            DataRowView cur = CM.Count > 0 ? CM.Current as DataRowView : null;
+            if (cur != null && cur.IsNew) return;
             bool allow = Dgv.AllowUserToAddRows;
             Dgv.AllowUserToAddRows = false;
             CM.AddNew();
@@ -400,7 +420,7 @@ namespace DevExpress.XtraGrid.Views.Base
             CloseEditor();
             int r = FocusedRowHandle;
             DataRowView drv = RowObject(r) as DataRowView;
-            if (drv == null || !(drv.IsEdit || drv.IsNew)) return true;
+            if (drv == null || !RowDirty(r)) return true;
             if (!ValidateRowAt(r)) return false;
             if (drv.IsEdit || drv.IsNew) drv.EndEdit();
             return true;
@@ -408,10 +428,23 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public void CancelUpdateCurrentRow()
         {
+            if (inRowValidating) cancelRequested = true; else DropCurrentRow();
+        }
+
+        void DropCurrentRow()
+        {
+            cancelRequested = false;
             if (inplace != null) inplace.Close(false);
             Dgv.CancelEdit();
             DataRowView drv = RowObject(FocusedRowHandle) as DataRowView;
-            if (drv != null && (drv.IsEdit || drv.IsNew)) drv.CancelEdit();
+            if (drv == null || !(drv.IsEdit || drv.IsNew)) return;
+            if (drv.IsNew)
+            {
+                suppressValidation = true;
+                Dgv.CurrentCell = null;
+                suppressValidation = false;
+            }
+            drv.CancelEdit();
         }
 
         public void SetColumnError(GridColumn column, string errorText)

@@ -32,7 +32,7 @@ namespace DevExpress.XtraTreeList.Nodes
             TreeList = tree; ParentNode = parent; Item = item;
             Nodes = new TreeListNodes();
         }
-        public TreeList TreeList { get; private set; }
+        internal TreeList TreeList { get; private set; }
         public TreeListNode ParentNode { get; private set; }
         public TreeListNodes Nodes { get; private set; }
         public object Tag { get; set; }
