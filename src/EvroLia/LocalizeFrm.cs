@@ -256,9 +256,9 @@ namespace EvroLia {
             // it is read again with the schema inferred.
             m_Data.ReadXml(m_FileName, XmlReadMode.ReadSchema);
             if (m_Data.Tables.Count == 0) m_Data.ReadXml(m_FileName, XmlReadMode.InferSchema);
+            AddFields();
             // Accept the loaded rows so they don't count as unsaved changes in WarnForSave.
             m_Data.AcceptChanges();
-            AddFields();
 
             // BeginUpdate and EndUpdate batch the column and source changes into one grid refresh.
             xgcUser.BeginUpdate();
