@@ -2,28 +2,26 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ClosedXML.Excel;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using EvaluateOnXls;
+using DialogTests;
 using EvroLia;
 using Xunit;
 
 namespace XlsAndStylesTests
 {
-    // Drives the modal dialog from the UI thread: each Idle tick closes an open message box
-    // (keeping its text) or runs the next step on the shown dialog.
+    [Collection("ui")]
     public class EvalOnXlsFrmTests : IDisposable
     {
         readonly string m_SavedRecent = ilAppSettings.AppSettings.RecentXlsFormulae;
-        readonly List<string> m_Messages = new List<string>();
+        List<string> m_Messages;
 
         public void Dispose()
         {
             ilAppSettings.AppSettings.RecentXlsFormulae = m_SavedRecent;
-            ilAppSettings.AppSettings.Save();
         }
 
         static List<EvalOnXlsAppFld> Fields()
@@ -33,44 +31,19 @@ namespace XlsAndStylesTests
                 new EvalOnXlsAppFld { Code = "F2", Name = "Height", Value = 0.0 } };
         }
 
-        static T Get<T>(Form frm, string name)
-        {
-            for (Type t = frm.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo fi = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (fi != null) return (T)fi.GetValue(frm);
-            }
-            throw new MissingFieldException(name);
-        }
+        static T Get<T>(Form frm, string name) { return Ui.Get<T>(frm, name); }
 
         static List<BarItem> Menu(Form frm, string name)
         {
             return Get<BarSubItem>(frm, name).ItemLinks.Select(l => l.Item).ToList();
         }
 
-        string Run(params Action<Form>[] steps)
+        // Opens the dialog as a caller does and runs the steps on it once it shows.
+        string Run(params Action<EvalOnXlsFrm>[] steps)
         {
-            Queue<Action<Form>> queue = new Queue<Action<Form>>(steps);
-            bool busy = false;
-            EventHandler idle = (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is EvalOnXlsFrm) && f.Visible);
-                if (box != null)
-                {
-                    FieldInfo fi = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                    m_Messages.Add(fi != null ? (string)fi.GetValue(box) : box.Text);
-                    box.Close();
-                    return;
-                }
-                Form frm = Application.OpenForms.OfType<EvalOnXlsFrm>().FirstOrDefault(f => f.Visible);
-                if (frm == null || busy || queue.Count == 0) return;
-                busy = true;
-                try { queue.Dequeue()(frm); }
-                finally { busy = false; }
-            };
-            Application.Idle += idle;
-            try { return EvalOnXlsFrm.GetXlsFormula(Guid.Empty, "XlsAndStylesTests", Fields()); }
-            finally { Application.Idle -= idle; }
+            string result = null;
+            m_Messages = Ui.Drive(() => result = EvalOnXlsFrm.GetXlsFormula(Guid.Empty, "XlsAndStylesTests", Fields()), steps);
+            return result;
         }
 
         [Fact]
@@ -106,7 +79,7 @@ namespace XlsAndStylesTests
         public void RecentKeepsFifteenWithoutCaseDuplicates()
         {
             ilAppSettings.AppSettings.RecentXlsFormulae = string.Join("$$$", Enumerable.Range(1, 15).Select(i => "#F1#+" + i));
-            Action<Form> ok = frm => Get<SimpleButton>(frm, "btnOk").PerformClick();
+            Action<EvalOnXlsFrm> ok = frm => Get<SimpleButton>(frm, "btnOk").PerformClick();
             Run(frm => Get<MemoEdit>(frm, "meFormulae").Text = "SUM(#Width#)", ok);
             List<string> recent = ilAppSettings.AppSettings.RecentXlsFormulae.Split(new[] { "$$$" }, StringSplitOptions.None).ToList();
             Assert.Equal(15, recent.Count);

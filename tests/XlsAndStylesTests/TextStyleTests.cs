@@ -3,12 +3,14 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using DialogTests;
 using EvroLia.TextStyles;
 using VectorDraw.Professional.vdObjects;
 using Xunit;
 
 namespace XlsAndStylesTests
 {
+    [Collection("ui")]
     public class TextStyleTests
     {
         [Fact]
@@ -33,19 +35,11 @@ namespace XlsAndStylesTests
         }
 
         // Runs the dialog and, once it is shown, calls act on it.
-        static bool RunDialog(TextStyle ts, Action<Form> act)
+        static bool RunDialog(TextStyle ts, Action<TextStyleFrm> act)
         {
-            bool done = false;
-            EventHandler idle = (s, e) =>
-            {
-                Form frm = Application.OpenForms.OfType<TextStyleFrm>().FirstOrDefault(f => f.Visible);
-                if (frm == null || done) return;
-                done = true;
-                act(frm);
-            };
-            Application.Idle += idle;
-            try { return TextStyleFrm.GetTextStyle(ts); }
-            finally { Application.Idle -= idle; }
+            bool ok = false;
+            Ui.Drive(() => ok = TextStyleFrm.GetTextStyle(ts), act);
+            return ok;
         }
 
         static T Ctrl<T>(Form frm, string name) where T : Control { return (T)frm.Controls.Find(name, true)[0]; }
