@@ -16,14 +16,10 @@ namespace EvalExp
     public class ParseError
     {
         public string Message { get; private set; }
-        public int Code { get; private set; }
-        public ParseNode Node { get; private set; }
 
         public ParseError(string message, int code, ParseNode node)
         {
             Message = message;
-            Code = code;
-            Node = node;
         }
     }
 

@@ -59,7 +59,7 @@ namespace EvroLia
 
         #region tokens
 
-        /// <summary>The value of token name in "Name=Value;Name=Value" (names ignore case and spaces), or "".</summary>
+        /// <summary>The value of token name in "Name=Value;Name=Value" (names ignore case and surrounding spaces), or "".</summary>
         public static string ReadToken(string name, string text, string sep = ";")
         {
             int i = FindToken(name, text, sep, out string[] parts);

@@ -26,8 +26,8 @@ namespace GridFormTests
         class TextsFrm : ilForm
         {
             public BarManager bm = new BarManager();
-            public BarButtonItem bbiSave = new BarButtonItem { Name = "bbiSave", Caption = "S" }, bbiOther = new BarButtonItem { Name = "bbiOther", Caption = "O" };
-            public TextsFrm() { Name = "LocalizeFrm"; bm.Form = this; bm.Items.AddRange(new BarItem[] { bbiSave, bbiOther }); }
+            public BarButtonItem bbiSave = new BarButtonItem { Name = "bbiColumns", Caption = "S" }, bbiOther = new BarButtonItem { Name = "bbiOther", Caption = "O" };
+            public TextsFrm() { Name = "EvalOnXlsFrm"; bm.Form = this; bm.Items.AddRange(new BarItem[] { bbiSave, bbiOther }); }
         }
 
         class TextsRB : ilFormRB
@@ -91,7 +91,7 @@ namespace GridFormTests
                 using (TextsFrm f = new TextsFrm())
                 {
                     f.PrepareControls(f.bm);
-                    Assert.Equal(new[] { "本地化", "保存", "O" }, new[] { f.Text, f.bbiSave.Caption, f.bbiOther.Caption });
+                    Assert.Equal(new[] { "公式", "列", "O" }, new[] { f.Text, f.bbiSave.Caption, f.bbiOther.Caption });
                     Assert.True(f.bbiSave.Enabled);
                 }
                 using (TextsRB f = new TextsRB())

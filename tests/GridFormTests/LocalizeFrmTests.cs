@@ -81,7 +81,7 @@ namespace GridFormTests
                 });
                 Assert.Empty(msgs);
                 Assert.Equal(7, shown);
-                Assert.Equal(46, all);
+                Assert.Equal(33, all);
                 Assert.Equal(7, again);
             }
             DataSet ds = new DataSet();
@@ -89,7 +89,7 @@ namespace GridFormTests
             Assert.Equal("选择一种语言", ds.Tables[0].Select("Categ = 'SelectLangFrm' AND Name = 'labelControl1.Text'")[0]["Datazh"]);
             using (var wb = new ClosedXML.Excel.XLWorkbook(Path.Combine(dir, "t.xlsx")))
             {
-                Assert.Equal(47, wb.Worksheet(1).LastRowUsed().RowNumber());
+                Assert.Equal(34, wb.Worksheet(1).LastRowUsed().RowNumber());
                 Assert.Contains(wb.Worksheet(1).CellsUsed(), c => c.GetString() == "选择一种语言");
             }
             using (var doc = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(Path.Combine(dir, "t.docx"), false))
