@@ -1,5 +1,4 @@
 // Stand-in for System.DirectoryServices.AccountManagement (missing from Mono; a sign-in service, not rebuilt): only what this project calls, from the machine's current account.
-using System;
 
 namespace System.DirectoryServices.AccountManagement
 {

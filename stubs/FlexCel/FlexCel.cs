@@ -12,7 +12,7 @@ namespace FlexCel.Core
     public class TFormula
     {
         public TFormula(string text) { Text = text; }
-        public string Text { get; set; }
+        public string Text { get; }
         public object Result { get; set; }
     }
 
@@ -21,16 +21,15 @@ namespace FlexCel.Core
         public TXlsNamedRange(string name, int nameSheetIndex, int rangeSheet, int top, int left, int bottom, int right, int optionFlags)
         {
             Name = name; NameSheetIndex = nameSheetIndex; RangeSheet = rangeSheet;
-            Top = top; Left = left; Bottom = bottom; Right = right; OptionFlags = optionFlags;
+            Top = top; Left = left; Bottom = bottom; Right = right;
         }
-        public string Name { get; set; }
-        public int NameSheetIndex { get; set; }
-        public int RangeSheet { get; set; }
-        public int Top { get; set; }
-        public int Left { get; set; }
-        public int Bottom { get; set; }
-        public int Right { get; set; }
-        public int OptionFlags { get; set; }
+        public string Name { get; }
+        public int NameSheetIndex { get; }
+        public int RangeSheet { get; }
+        public int Top { get; }
+        public int Left { get; }
+        public int Bottom { get; }
+        public int Right { get; }
     }
 
     public static class TFormulaMessages

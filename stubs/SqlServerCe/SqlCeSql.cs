@@ -11,20 +11,18 @@ namespace System.Data.SqlServerCe
     // INFORMATION_SCHEMA views answered from SQLite's catalogue; DATA_TYPE is the declared type's name without its size.
     private static readonly Dictionary<string, string> Views = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
     {
-      { "TABLES", "(SELECT name AS TABLE_NAME, 'TABLE' AS TABLE_TYPE FROM " + UserTables + ")" },
-      { "VIEWS", "(SELECT name AS TABLE_NAME, sql AS VIEW_DEFINITION FROM sqlite_master WHERE type = 'view')" },
-      { "COLUMNS", "(SELECT TABLE_NAME, COLUMN_NAME, ORDINAL_POSITION, COLUMN_DEFAULT, IS_NULLABLE, CASE t WHEN 'integer' THEN 'int' ELSE t END AS DATA_TYPE, CHARACTER_MAXIMUM_LENGTH" +
-        " FROM (SELECT m.name AS TABLE_NAME, p.name AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, p.dflt_value AS COLUMN_DEFAULT, CASE p.\"notnull\" WHEN 0 THEN 'YES' ELSE 'NO' END AS IS_NULLABLE," +
-        " lower(trim(substr(p.type, 1, instr(p.type || '(', '(') - 1))) AS t, CAST(NULLIF(substr(p.type, instr(p.type, '(') + 1), p.type) AS INTEGER) AS CHARACTER_MAXIMUM_LENGTH" +
+      { "VIEWS", "(SELECT name AS TABLE_NAME FROM sqlite_master WHERE type = 'view')" },
+      { "COLUMNS", "(SELECT TABLE_NAME, COLUMN_NAME, CASE t WHEN 'integer' THEN 'int' ELSE t END AS DATA_TYPE" +
+        " FROM (SELECT m.name AS TABLE_NAME, p.name AS COLUMN_NAME, lower(trim(substr(p.type, 1, instr(p.type || '(', '(') - 1))) AS t" +
         " FROM (SELECT name FROM " + UserTables + ") m, pragma_table_info(m.name) p))" },
     };
 
     private static readonly Regex InfoSchema = new Regex(@"INFORMATION_SCHEMA\s*\.\s*\[?(\w+)\]?", RegexOptions.IgnoreCase);
     private static readonly Regex Ddl = new Regex(@"\b(CREATE|ALTER)\s+TABLE\b", RegexOptions.IgnoreCase);
     // [nvarchar](50) would keep its brackets in SQLite's declared type, so type names lose them.
-    private static readonly Regex BracketType = new Regex(@"(?<=[\w\]]\s+)\[(nvarchar|nchar|ntext|int|smallint|bigint|bit|float|real|money|datetime|uniqueidentifier|image|varbinary)\]", RegexOptions.IgnoreCase);
-    private static readonly Regex Identity = new Regex(@"\bint\s+([^,]*?)\s*\bIDENTITY\b(\s*\(\s*\d+\s*,\s*\d+\s*\))?(\s*PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
-    private static readonly Regex PrimaryKey = new Regex(@"ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\S+)\s+PRIMARY\s+KEY\s*(CLUSTERED|NONCLUSTERED)?", RegexOptions.IgnoreCase);
+    private static readonly Regex BracketType = new Regex(@"(?<=[\w\]]\s+)\[(nvarchar|ntext|int|smallint|float|datetime|uniqueidentifier|image)\]", RegexOptions.IgnoreCase);
+    private static readonly Regex Identity = new Regex(@"\bint\s+([^,]*?)\s*\bIDENTITY\b(\s*\(\s*\d+\s*,\s*\d+\s*\))?", RegexOptions.IgnoreCase);
+    private static readonly Regex PrimaryKey = new Regex(@"ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\S+)\s+PRIMARY\s+KEY", RegexOptions.IgnoreCase);
     // String literals are matched whole so that an N inside one stays; N'text' loses its N.
     private static readonly Regex UnicodeLiteral = new Regex(@"'(?:[^']|'')*'|(?<!\w)[Nn](?=')");
 
@@ -32,7 +30,6 @@ namespace System.Data.SqlServerCe
     {
       if (string.IsNullOrEmpty(sql)) return sql;
       sql = InfoSchema.Replace(sql, m => Views.TryGetValue(m.Groups[1].Value, out string view) ? view : m.Value);
-      sql = Regex.Replace(sql, @"@@IDENTITY\b", "last_insert_rowid()", RegexOptions.IgnoreCase);
       sql = UnicodeLiteral.Replace(sql, m => m.Value[0] == '\'' ? m.Value : "");
       if (Ddl.IsMatch(sql))
       {

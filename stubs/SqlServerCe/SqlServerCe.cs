@@ -1,8 +1,6 @@
 // Stand-in for System.Data.SqlServerCe (SQL Server Compact, Windows only, not served): only what this project calls, handing the work on to SQLite through Mono.Data.Sqlite.
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data;
 using System.Data.Common;
 using System.IO;
 using Mono.Data.Sqlite;
@@ -193,8 +191,6 @@ namespace System.Data.SqlServerCe
   public sealed class SqlCeCommand : DbCommand
   {
     private readonly SqlCeParameterCollection prms = new SqlCeParameterCollection();
-
-    public SqlCeCommand() { }
 
     public SqlCeCommand(string commandText, SqlCeConnection connection)
     {

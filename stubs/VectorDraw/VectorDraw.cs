@@ -1,5 +1,4 @@
 // Stand-in for the VectorDraw CAD document (a host engine, not rebuilt): only what this project calls; the document holds the text styles it is given.
-using System;
 using System.Collections.Generic;
 using VectorDraw.Professional.vdPrimaries;
 

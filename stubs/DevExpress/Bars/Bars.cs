@@ -12,19 +12,18 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
-    [Flags] public enum BarCanDockStyle { Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
-    public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
-    public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
-    [Flags] public enum BarLinkUserDefines { None = 0, Caption = 1, PaintStyle = 2, Width = 4, KeyTip = 8, Glyph = 16 }
-    public enum CheckBoxVisibility { None, BeforeText, AfterText }
+    public enum BarDockStyle { Left, Top, Right, Bottom }
+    public enum BarCanDockStyle { Bottom }
+    public enum BarItemVisibility { Always, Never }
+    public enum BarItemPaintStyle { CaptionInMenu }
+    public enum BarLinkUserDefines { Width }
+    public enum CheckBoxVisibility { AfterText }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
+        public ItemClickEventArgs(BarItem item) { Item = item; }
         public BarItem Item { get; private set; }
-        public BarItemLink Link { get; private set; }
     }
 
     // Places its Bars as ToolStrips (the main menu as a MenuStrip, the status bar as a StatusStrip) in the
@@ -155,7 +154,7 @@ namespace DevExpress.XtraBars
         public int DockCol { get; set; }
         public int DockRow { get; set; }
         public BarDockStyle DockStyle { get { return dockStyle; } set { dockStyle = value; LinksChanged(); } }
-        public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
+        public BarCanDockStyle CanDockStyle { get; set; }
         public bool Visible { get { return visible; } set { visible = value; LinksChanged(); } }
         public BarOptions OptionsBar { get; } = new BarOptions();
         public List<LinkPersistInfo> LinksPersistInfo { get; } = new List<LinkPersistInfo>();
@@ -179,10 +178,9 @@ namespace DevExpress.XtraBars
         public LinkPersistInfo(BarItem item) : this(item, false) { }
         public LinkPersistInfo(BarItem item, bool beginGroup) { Item = item; BeginGroup = beginGroup; }
         public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, string caption, bool beginGroup, bool visible, bool mostRecentlyUsed, int width)
-            : this(item, beginGroup) { UserDefine = userDefine; Width = (userDefine & BarLinkUserDefines.Width) != 0 ? width : 0; }
+            : this(item, beginGroup) { Width = width; }
         public BarItem Item { get; private set; }
         public bool BeginGroup { get; private set; }
-        public BarLinkUserDefines UserDefine { get; private set; }
         public int Width { get; private set; }
     }
 
@@ -261,8 +259,8 @@ namespace DevExpress.XtraBars
         public int LargeImageIndex { get; set; } = -1;
         public int LargeImageIndexDisabled { get; set; } = -1;
         public event ItemClickEventHandler ItemClick;
-        public void PerformClick() { OnClick(Links.FirstOrDefault()); }
-        protected virtual void OnClick(BarItemLink link) { if (ItemClick != null) ItemClick(this, new ItemClickEventArgs(this, link)); }
+        public void PerformClick() { OnClick(); }
+        protected virtual void OnClick() { if (ItemClick != null) ItemClick(this, new ItemClickEventArgs(this)); }
 
         internal static ToolStripItem[] CreateViews(IEnumerable<BarItemLink> links, bool inMenu)
         {
@@ -282,16 +280,16 @@ namespace DevExpress.XtraBars
         protected virtual ToolStripItem CreateView(BarItemLink link, bool inMenu)
         {
             ToolStripItem v = inMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
-            v.Click += (s, e) => Raise(v, link);
+            v.Click += (s, e) => Raise(v);
             return v;
         }
         // A click from the UI is raised once the menu has closed, as the bars do.
-        protected void Raise(ToolStripItem v, BarItemLink link)
+        protected void Raise(ToolStripItem v)
         {
             Control host = v.Owner ?? (Control)(Manager != null ? Manager.Form : null);
             while (host is ToolStripDropDown && ((ToolStripDropDown)host).OwnerItem != null && ((ToolStripDropDown)host).OwnerItem.Owner != null) host = ((ToolStripDropDown)host).OwnerItem.Owner;
-            if (host != null && host.IsHandleCreated) host.BeginInvoke(new MethodInvoker(() => OnClick(link)));
-            else OnClick(link);
+            if (host != null && host.IsHandleCreated) host.BeginInvoke(new MethodInvoker(OnClick));
+            else OnClick();
         }
         protected void UpdateViews() { foreach (ToolStripItem v in Views.ToList()) ApplyTo(v); }
         protected virtual void ApplyTo(ToolStripItem v)
@@ -301,7 +299,7 @@ namespace DevExpress.XtraBars
             v.Tag = this;
             v.ToolTipText = hint;
             v.Enabled = enabled;
-            v.Available = visibility != BarItemVisibility.Never && visibility != BarItemVisibility.OnlyInCustomizing;
+            v.Available = visibility != BarItemVisibility.Never;
             ToolStripSeparator sep;
             if (separators.TryGetValue(v, out sep)) sep.Available = v.Available;
             if (ItemAppearance.Font != null) v.Font = ItemAppearance.Font;
@@ -327,10 +325,10 @@ namespace DevExpress.XtraBars
                 if (isChecked == value) return;
                 isChecked = value;
                 UpdateViews();
-                if (CheckedChanged != null) CheckedChanged(this, new ItemClickEventArgs(this, Links.FirstOrDefault()));
+                if (CheckedChanged != null) CheckedChanged(this, new ItemClickEventArgs(this));
             }
         }
-        protected override void OnClick(BarItemLink link) { Checked = !Checked; base.OnClick(link); }
+        protected override void OnClick() { Checked = !Checked; base.OnClick(); }
         protected override void ApplyTo(ToolStripItem v)
         {
             base.ApplyTo(v);
@@ -410,18 +408,9 @@ namespace DevExpress.XtraBars
     public class PopupMenu : Component
     {
         public PopupMenu() { ItemLinks = new BarItemLinkCollection(this); }
-        public PopupMenu(IContainer container) : this() { container.Add(this); }
         public BarManager Manager { get; set; }
         public BarItemLinkCollection ItemLinks { get; private set; }
         public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
-        // Shows the links as a context menu at a screen position.
-        public void ShowPopup(Point screenPos)
-        {
-            ContextMenuStrip cms = new ContextMenuStrip();
-            cms.Items.AddRange(BarItem.CreateViews(ItemLinks, true));
-            cms.Closed += (s, e) => cms.BeginInvoke(new MethodInvoker(cms.Dispose));
-            cms.Show(screenPos);
-        }
     }
 }
 

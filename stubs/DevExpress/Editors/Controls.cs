@@ -1,22 +1,19 @@
 // Stand-in for DevExpress.XtraEditors.Controls and .Mask (not served by any registry): only what this project calls.
 using System;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Glyph, Ellipsis, Combo, Close, Plus, Minus, Delete, OK, Search, Clear }
+    public enum ButtonPredefines { Ellipsis, Combo }
     public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
+    public enum BorderStyles { Default, NoBorder }
+    public enum PictureSizeMode { Clip, Zoom }
 
     public class EditorButton
     {
-        public EditorButton() : this(ButtonPredefines.Ellipsis) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; }
-        public ButtonPredefines Kind { get; set; }
-        public bool Visible { get; set; } = true;
+        public ButtonPredefines Kind { get; }
         internal string Glyph { get { return Kind == ButtonPredefines.Combo ? "▾" : "…"; } }
     }
 
@@ -27,7 +24,6 @@ namespace DevExpress.XtraEditors.Controls
 
     public class LookUpColumnInfo
     {
-        public LookUpColumnInfo() { }
         public LookUpColumnInfo(string fieldName) { FieldName = fieldName; Caption = fieldName; }
         public string FieldName { get; set; } = "";
         public string Caption { get; set; } = "";
@@ -45,18 +41,11 @@ namespace DevExpress.XtraEditors.Controls
         public string DisplayText { get; set; }
     }
     public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
-
-    public class ButtonPressedEventArgs : EventArgs
-    {
-        public ButtonPressedEventArgs(EditorButton button) { Button = button; }
-        public EditorButton Button { get; private set; }
-    }
-    public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
 }
 
 namespace DevExpress.XtraEditors.Mask
 {
-    public enum MaskType { None, Simple, Regular, RegEx, Numeric, DateTime, DateTimeAdvancingCaret, TimeSpan, Custom }
+    public enum MaskType { None, RegEx, Numeric }
 
     // A text edit accepts a text only when its mask allows it (see Accepts).
     public class MaskProperties
@@ -67,7 +56,7 @@ namespace DevExpress.XtraEditors.Mask
         public bool ShowPlaceHolders { get; set; } = true;
         public MaskProperties Clone() { return (MaskProperties)MemberwiseClone(); }
 
-        // Numeric: digits with an optional sign, and a decimal part unless the mask is "d"/"n0".
+        // Numeric: digits with an optional sign, and a decimal part unless the mask is "d".
         // RegEx: the whole text must match; a partial entry is kept when one more digit or letter would complete it.
         public bool Accepts(string text)
         {
@@ -76,10 +65,9 @@ namespace DevExpress.XtraEditors.Mask
             {
                 case MaskType.Numeric:
                     string m = (EditMask ?? "").ToLowerInvariant();
-                    bool integer = m.StartsWith("d") || m == "n0" || m == "f0";
+                    bool integer = m.StartsWith("d");
                     return Regex.IsMatch(text, integer ? @"^[-+]?\d*$" : @"^[-+]?\d*([.,]\d*)?$");
                 case MaskType.RegEx:
-                case MaskType.Regular:
                     if (string.IsNullOrEmpty(EditMask)) return true;
                     Regex r = new Regex("^(?:" + EditMask + ")$");
                     return r.IsMatch(text) || r.IsMatch(text + "0") || r.IsMatch(text + "a");

@@ -50,14 +50,12 @@ namespace DevExpress.XtraEditors
         protected void OnEditValueChanged()
         {
             if (EditValueChanged != null) EditValueChanged(this, EventArgs.Empty);
-            properties.RaiseEditValueChanged(this);
         }
         public override string Text
         {
             get { return Inner != null ? Inner.Text : base.Text; }
             set { if (Inner != null) Inner.Text = value; else base.Text = value; }
         }
-        public bool ReadOnly { get { return properties.ReadOnly; } set { properties.ReadOnly = value; } }
         protected override void OnClick(EventArgs e) { base.OnClick(e); properties.RaiseClick(this, e); }
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (Inner != null && Inner.CanFocus) Inner.Focus(); }
     }
@@ -126,7 +124,7 @@ namespace DevExpress.XtraEditors
 
     public class MemoEdit : TextEdit
     {
-        public MemoEdit() : base(new RepositoryItemMemoEdit()) { }
+        public MemoEdit() : base(new RepositoryItemTextEdit()) { }
         protected override Control CreateInner() { return new TextBox { Multiline = true, AcceptsReturn = true, ScrollBars = ScrollBars.Vertical }; }
     }
 
@@ -137,27 +135,20 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemButtonEdit Properties { get { return (RepositoryItemButtonEdit)base.Properties; } }
         protected virtual bool ShowsButtons { get { return true; } }
         protected override bool TextIsValue { get { return Properties.TextEditStyle != TextEditStyles.HideTextEditor; } }
-        public event ButtonPressedEventHandler ButtonClick;
         internal override void ApplyProperties()
         {
             base.ApplyProperties();
             if (!ShowsButtons) return;
             foreach (Button old in Controls.OfType<Button>().ToList()) { Controls.Remove(old); old.Dispose(); }
-            List<EditorButton> buttons = Properties.Buttons.Count > 0 ? Properties.Buttons.Where(b => b.Visible).ToList() : new List<EditorButton> { new EditorButton() };
+            List<EditorButton> buttons = Properties.Buttons.Count > 0 ? Properties.Buttons.ToList() : new List<EditorButton> { new EditorButton(ButtonPredefines.Ellipsis) };
             foreach (EditorButton eb in buttons)
             {
                 Button b = new Button { Text = eb.Glyph, Dock = DockStyle.Right, Width = 22, TabStop = false, Enabled = !Properties.ReadOnly };
-                b.Click += (s, e) => PerformClick(eb);
+                // A button press raises the editor's Click (also on Properties).
+                b.Click += (s, e) => OnClick(EventArgs.Empty);
                 Controls.Add(b);
             }
             if (!TextIsValue) ShowValue();
-        }
-        // A button press raises ButtonClick and the editor's Click (both also on Properties).
-        public void PerformClick(EditorButton eb)
-        {
-            if (ButtonClick != null) ButtonClick(this, new ButtonPressedEventArgs(eb));
-            Properties.RaiseButtonClick(this, eb);
-            OnClick(EventArgs.Empty);
         }
     }
 
@@ -211,11 +202,6 @@ namespace DevExpress.XtraEditors
         {
             get { EnsureItems(); return Combo.SelectedIndex; }
             set { EnsureItems(); Combo.SelectedIndex = value; }
-        }
-        public object SelectedItem
-        {
-            get { EnsureItems(); return Combo.SelectedItem; }
-            set { EnsureItems(); Combo.SelectedItem = value; }
         }
         public override object EditValue
         {
@@ -308,8 +294,7 @@ namespace DevExpress.XtraEditors
     public class CheckEdit : BaseEdit
     {
         bool syncing;
-        public CheckEdit() : this(new RepositoryItemCheckEdit()) { }
-        protected CheckEdit(RepositoryItem p)
+        public CheckEdit()
         {
             Size = new Size(75, 19);
             CheckBox cb = new CheckBox();
@@ -322,7 +307,7 @@ namespace DevExpress.XtraEditors
                 OnEditValueChanged();
             };
             SetInner(cb);
-            SetProperties(p);
+            SetProperties(new RepositoryItemCheckEdit());
             editValue = Properties.ValueUnchecked;
         }
         public new RepositoryItemCheckEdit Properties { get { return (RepositoryItemCheckEdit)base.Properties; } }
@@ -351,14 +336,13 @@ namespace DevExpress.XtraEditors
 
     public class PictureEdit : BaseEdit
     {
-        public PictureEdit() : this(new RepositoryItemPictureEdit()) { }
-        protected PictureEdit(RepositoryItem p) { Size = new Size(100, 96); SetInner(new PictureBox()); SetProperties(p); }
+        public PictureEdit() { Size = new Size(100, 96); SetInner(new PictureBox()); SetProperties(new RepositoryItemPictureEdit()); }
         public new RepositoryItemPictureEdit Properties { get { return (RepositoryItemPictureEdit)base.Properties; } }
         internal override void ApplyProperties()
         {
             base.ApplyProperties();
             PictureSizeMode m = Properties.SizeMode;
-            ((PictureBox)Inner).SizeMode = m == PictureSizeMode.Zoom || m == PictureSizeMode.Squeeze ? PictureBoxSizeMode.Zoom : m == PictureSizeMode.Clip ? PictureBoxSizeMode.CenterImage : PictureBoxSizeMode.StretchImage;
+            ((PictureBox)Inner).SizeMode = m == PictureSizeMode.Zoom ? PictureBoxSizeMode.Zoom : PictureBoxSizeMode.CenterImage;
         }
         protected override void ShowValue()
         {

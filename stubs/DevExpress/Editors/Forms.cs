@@ -10,9 +10,9 @@ using DevExpress.XtraEditors.Controls;
 namespace DevExpress.XtraEditors
 {
     public enum FormShowMode { Default, AfterInitialization }
-    public enum FormBorderEffect { Default, None, Shadow, Glow }
-    public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
-    public enum LineLocation { Default, Top, Bottom, Left, Right, Center }
+    public enum FormBorderEffect { Shadow }
+    public enum LabelAutoSizeMode { Horizontal }
+    public enum LineLocation { Bottom }
 
     public class XtraForm : Form
     {
@@ -21,13 +21,11 @@ namespace DevExpress.XtraEditors
         public FormBorderEffect FormBorderEffect { get; set; }
         public bool CloseBox { get { return ControlBox; } set { ControlBox = value; } }
         public UserLookAndFeel LookAndFeel { get; private set; }
-        protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault { ForeColor = ForeColor, BackColor = BackColor, Font = Font }; } }
+        protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault { BackColor = BackColor }; } }
     }
 
     public class XtraUserControl : UserControl
     {
-        public XtraUserControl() { LookAndFeel = new UserLookAndFeel(this); }
-        public UserLookAndFeel LookAndFeel { get; private set; }
     }
 
     public static class XtraMessageBox
@@ -38,8 +36,6 @@ namespace DevExpress.XtraEditors
 
     public class SimpleButton : Button
     {
-        public SimpleButton() { Appearance = new AppearanceObject(); Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
-        public new AppearanceObject Appearance { get; private set; }
     }
 
     public class LabelControl : Label
@@ -51,12 +47,12 @@ namespace DevExpress.XtraEditors
         public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
-            set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; }
+            set { autoSizeMode = value; AutoSize = true; }
         }
         protected override void OnPaint(PaintEventArgs e)
         {
             HorzAlignment h = Appearance.TextOptions.HAlignment;
-            ContentAlignment a = h == HorzAlignment.Center ? ContentAlignment.TopCenter : h == HorzAlignment.Far ? ContentAlignment.TopRight : ContentAlignment.TopLeft;
+            ContentAlignment a = h == HorzAlignment.Center ? ContentAlignment.TopCenter : ContentAlignment.TopLeft;
             if (TextAlign != a) TextAlign = a;
             base.OnPaint(e);
         }
@@ -65,8 +61,7 @@ namespace DevExpress.XtraEditors
     public class PanelControl : Panel, ISupportInitialize
     {
         BorderStyles borderStyle;
-        public PanelControl() { Appearance = new AppearanceObject(); Appearance.Changed += (s, e) => Appearance.ApplyTo(this); BorderStyle = BorderStyles.Default; }
-        public AppearanceObject Appearance { get; private set; }
+        public PanelControl() { BorderStyle = BorderStyles.Default; }
         public new BorderStyles BorderStyle
         {
             get { return borderStyle; }
@@ -79,13 +74,12 @@ namespace DevExpress.XtraEditors
 
 namespace DevExpress.LookAndFeel
 {
-    // Keeps the skin name; the controls draw with the WinForms look.
+    // The controls draw with the WinForms look, so a skin changes nothing.
     public class UserLookAndFeel
     {
         public static UserLookAndFeel Default { get; } = new UserLookAndFeel(null);
         public UserLookAndFeel(object owner) { }
-        public string SkinName { get; private set; } = "";
-        public void SetSkinStyle(string skinName) { SkinName = skinName; }
+        public void SetSkinStyle(string skinName) { }
     }
 }
 

@@ -13,7 +13,7 @@ using DevExpress.XtraEditors.Mask;
 
 namespace DevExpress.XtraEditors.Repository
 {
-    // Settings of an editor. A grid/tree/vertical grid column holds one and makes a fresh editor from it
+    // Settings of an editor. A grid column, vertical grid row or bar edit item holds one and makes a fresh editor from it
     // with CreateEditor (the editor gets a copy, so changes to the editor's Properties stay with it).
     public class RepositoryItem : Component, ISupportInitialize
     {
@@ -28,7 +28,6 @@ namespace DevExpress.XtraEditors.Repository
         public AppearanceObject Appearance { get; private set; } = new AppearanceObject();
         public DefaultBoolean AllowNullInput { get; set; }
         public event CustomDisplayTextEventHandler CustomDisplayText;
-        public event EventHandler EditValueChanged;
         public event EventHandler Click;
         public void BeginInit() { }
         public void EndInit() { Changed(); }
@@ -61,7 +60,6 @@ namespace DevExpress.XtraEditors.Repository
             CustomDisplayText(this, a);
             return a.DisplayText;
         }
-        internal void RaiseEditValueChanged(object sender) { if (EditValueChanged != null) EditValueChanged(sender, EventArgs.Empty); }
         internal void RaiseClick(object sender, EventArgs e) { if (Click != null) Click(sender, e); }
     }
 
@@ -80,19 +78,12 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public class RepositoryItemMemoEdit : RepositoryItemTextEdit
-    {
-        protected override BaseEdit NewEditor() { return new MemoEdit(); }
-    }
-
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
         TextEditStyles textEditStyle;
         public EditorButtonCollection Buttons { get; private set; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; Changed(); } }
-        public event ButtonPressedEventHandler ButtonClick;
         protected override BaseEdit NewEditor() { return new ButtonEdit(); }
-        internal void RaiseButtonClick(object sender, EditorButton b) { if (ButtonClick != null) ButtonClick(sender, new ButtonPressedEventArgs(b)); }
     }
 
     public class RepositoryItemComboBox : RepositoryItemButtonEdit

@@ -102,9 +102,6 @@ namespace DevExpress.XtraGrid
 
     public class NavigatorButtonClickEventArgs : EventArgs
     {
-        public NavigatorButtonClickEventArgs(NavigatorButton button) { Button = button; }
-        public NavigatorButton Button { get; private set; }
-        public bool Handled { get; set; }
     }
 
     public class NavigatorButton
@@ -148,10 +145,9 @@ namespace DevExpress.XtraGrid
             Strip.Items.Add(b.Item);
             b.Item.Click += (s, e) =>
             {
-                NavigatorButtonClickEventArgs a = new NavigatorButtonClickEventArgs(b);
-                if (ButtonClick != null) ButtonClick(this, a);
+                if (ButtonClick != null) ButtonClick(this, new NavigatorButtonClickEventArgs());
                 ColumnView v = grid.MainView as ColumnView;
-                if (!a.Handled && v != null) action(v);
+                if (v != null) action(v);
             };
         }
     }

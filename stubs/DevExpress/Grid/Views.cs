@@ -17,7 +17,7 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ExceptionMode { DisplayError, NoAction }
+    public enum ExceptionMode { DisplayError }
 
     public class OptionsLayoutBase { public string LayoutVersion { get; set; } = ""; }
 
@@ -32,19 +32,15 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class ValidateRowEventArgs : EventArgs
     {
-        public ValidateRowEventArgs(int rowHandle, object row) { RowHandle = rowHandle; Row = row; }
+        public ValidateRowEventArgs(int rowHandle) { RowHandle = rowHandle; }
         public int RowHandle { get; private set; }
-        public object Row { get; private set; }
         public bool Valid { get; set; } = true;
-        public string ErrorText { get; set; } = "";
     }
     public delegate void ValidateRowEventHandler(object sender, ValidateRowEventArgs e);
 
     public class InvalidRowExceptionEventArgs : EventArgs
     {
-        public InvalidRowExceptionEventArgs(int rowHandle, string errorText) { RowHandle = rowHandle; ErrorText = errorText; }
-        public int RowHandle { get; private set; }
-        public string ErrorText { get; set; }
+        public string ErrorText { get; set; } = "";
         public ExceptionMode ExceptionMode { get; set; }
     }
     public delegate void InvalidRowExceptionEventHandler(object sender, InvalidRowExceptionEventArgs e);
@@ -180,11 +176,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 }
                 if (c.AppearanceCell.TextOptions.HAlignment == HorzAlignment.Near) e.CellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
                 if (RowCellStyle == null) return;
-                RowCellStyleEventArgs a = new RowCellStyleEventArgs(e.RowIndex, c);
+                RowCellStyleEventArgs a = new RowCellStyleEventArgs(c);
                 RowCellStyle(this, a);
-                if (a.Appearance.Options.UseBackColor) e.CellStyle.BackColor = a.Appearance.BackColor;
-                if (a.Appearance.Options.UseForeColor) e.CellStyle.ForeColor = a.Appearance.ForeColor;
-                if (a.Appearance.Options.UseFont) e.CellStyle.Font = a.Appearance.Font;
+                if (!a.Appearance.BackColor.IsEmpty) e.CellStyle.BackColor = a.Appearance.BackColor;
             };
             dgv.CellBeginEdit += (s, e) =>
             {
@@ -204,7 +198,7 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 GridColumn c = ColumnAt(e.ColumnIndex);
                 if (c != null && e.RowIndex >= 0 && RowCellClick != null)
-                    RowCellClick(this, new RowCellClickEventArgs(e.RowIndex, c, GetRowCellValue(e.RowIndex, c)));
+                    RowCellClick(this, new RowCellClickEventArgs(c, GetRowCellValue(e.RowIndex, c)));
             };
             dgv.ColumnWidthChanged += (s, e) =>
             {
@@ -236,7 +230,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (t == GridMenuType.Row && hi.RowIndex >= 0) FocusedRowHandle = hi.RowIndex;
                 PopupMenuShowingEventArgs a = new PopupMenuShowingEventArgs(t, new GridViewMenu());
                 if (PopupMenuShowing != null) PopupMenuShowing(this, a);
-                if (a.Allow) a.Menu.ShowPopup(dgv, e.Location);
+                a.Menu.ShowPopup(dgv, e.Location);
             };
             grid.Footer.Paint += (s, e) => PaintFooter(e.Graphics);
             dgv.HandleCreated += (s, e) =>
@@ -295,12 +289,12 @@ namespace DevExpress.XtraGrid.Views.Base
                 dgv.Rows[rowHandle].ErrorText = "";
                 foreach (DataGridViewCell cell in dgv.Rows[rowHandle].Cells) cell.ErrorText = "";
             }
-            ValidateRowEventArgs a = new ValidateRowEventArgs(rowHandle, RowObject(rowHandle));
+            ValidateRowEventArgs a = new ValidateRowEventArgs(rowHandle);
             ValidateRow(this, a);
             if (a.Valid) return true;
-            InvalidRowExceptionEventArgs x = new InvalidRowExceptionEventArgs(rowHandle, a.ErrorText);
+            InvalidRowExceptionEventArgs x = new InvalidRowExceptionEventArgs();
             if (InvalidRowException != null) InvalidRowException(this, x);
-            if (x.ExceptionMode == ExceptionMode.DisplayError && rowHandle >= 0 && rowHandle < dgv.Rows.Count)
+            if (rowHandle >= 0 && rowHandle < dgv.Rows.Count)
                 dgv.Rows[rowHandle].ErrorText = x.ErrorText;
             return false;
         }
@@ -535,7 +529,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 {
     using DevExpress.XtraGrid.Views.Base;
 
-    public enum NewItemRowPosition { None, Top, Bottom }
+    public enum NewItemRowPosition { None, Bottom }
     public enum GridMenuType { Column, Row }
 
     public class ViewOptions { internal Action Changed = delegate { }; }
@@ -580,14 +574,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         public PopupMenuShowingEventArgs(GridMenuType menuType, GridViewMenu menu) { MenuType = menuType; Menu = menu; }
         public GridMenuType MenuType { get; private set; }
         public GridViewMenu Menu { get; private set; }
-        public bool Allow { get; set; } = true;
     }
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
 
     public class RowCellStyleEventArgs : EventArgs
     {
-        public RowCellStyleEventArgs(int rowHandle, GridColumn column) { RowHandle = rowHandle; Column = column; }
-        public int RowHandle { get; private set; }
+        public RowCellStyleEventArgs(GridColumn column) { Column = column; }
         public GridColumn Column { get; private set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
@@ -595,8 +587,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class RowCellClickEventArgs : EventArgs
     {
-        public RowCellClickEventArgs(int rowHandle, GridColumn column, object cellValue) { RowHandle = rowHandle; Column = column; CellValue = cellValue; }
-        public int RowHandle { get; private set; }
+        public RowCellClickEventArgs(GridColumn column, object cellValue) { Column = column; CellValue = cellValue; }
         public GridColumn Column { get; private set; }
         public object CellValue { get; private set; }
     }

@@ -35,7 +35,6 @@ namespace DevExpress.XtraTreeList.Nodes
         internal TreeList TreeList { get; private set; }
         public TreeListNode ParentNode { get; private set; }
         public TreeListNodes Nodes { get; private set; }
-        public object Tag { get; set; }
         public int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
         // column: a TreeListColumn or a field name.
         public object GetValue(object column)
@@ -68,8 +67,6 @@ namespace DevExpress.XtraTreeList.Columns
     {
         readonly TreeList tree;
         internal TreeListColumnCollection(TreeList tree) { this.tree = tree; }
-        public TreeListColumn this[string fieldName] { get { return this.FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)); } }
-        public void AddRange(TreeListColumn[] columns) { foreach (TreeListColumn c in columns) Add(c); }
         protected override void InsertItem(int index, TreeListColumn item) { base.InsertItem(index, item); item.Tree = tree; tree.Rebuild(); }
         protected override void RemoveItem(int index) { this[index].Tree = null; base.RemoveItem(index); tree.Rebuild(); }
         protected override void ClearItems() { foreach (TreeListColumn c in this) c.Tree = null; base.ClearItems(); tree.Rebuild(); }
@@ -93,7 +90,6 @@ namespace DevExpress.XtraTreeList
     {
         public PopupMenuShowingEventArgs(TreeListMenu menu) { Menu = menu; }
         public TreeListMenu Menu { get; private set; }
-        public bool Allow { get; set; } = true;
     }
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
 
@@ -174,11 +170,8 @@ namespace DevExpress.XtraTreeList
         public TreeListNode FocusedNode
         {
             get { return tv.SelectedNode == null ? null : tv.SelectedNode.Tag as TreeListNode; }
-            set { tv.SelectedNode = value == null ? null : value.View; }
         }
 
-        public void BeginUpdate() { updating++; }
-        public void EndUpdate() { updating--; Rebuild(); }
         public void BeginInit() { updating++; }
         public void EndInit() { updating--; Rebuild(); }
 
@@ -195,7 +188,7 @@ namespace DevExpress.XtraTreeList
             if (e.Button != MouseButtons.Right) return;
             PopupMenuShowingEventArgs a = new PopupMenuShowingEventArgs(new TreeListMenu(type));
             if (PopupMenuShowing != null) PopupMenuShowing(this, a);
-            if (a.Allow) a.Menu.ShowPopup(c, e.Location);
+            a.Menu.ShowPopup(c, e.Location);
         }
 
         // Builds the nodes from the source: a row whose parent value matches no key is a root.

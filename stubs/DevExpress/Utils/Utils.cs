@@ -3,15 +3,14 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
     public enum DefaultBoolean { True, False, Default }
-    public enum FormatType { None, Numeric, DateTime, Custom }
-    public enum HorzAlignment { Default, Near, Center, Far }
-    public enum ToolTipType { Default, Standard, SuperTip, Flyout }
+    public enum FormatType { Numeric, DateTime }
+    public enum HorzAlignment { Default, Near, Center }
+    public enum ToolTipType { Standard }
 
     public class FormatInfo
     {
@@ -22,8 +21,6 @@ namespace DevExpress.Utils
     public class AppearanceOptions
     {
         public bool UseFont { get; set; }
-        public bool UseBackColor { get; set; }
-        public bool UseForeColor { get; set; }
     }
 
     public class TextOptions
@@ -35,28 +32,24 @@ namespace DevExpress.Utils
     public class AppearanceObject
     {
         Font font;
-        Color backColor, foreColor;
+        Color backColor;
         internal event EventHandler Changed;
         public AppearanceOptions Options { get; } = new AppearanceOptions();
         public TextOptions TextOptions { get; } = new TextOptions();
         public Font Font { get { return font; } set { font = value; Options.UseFont = true; OnChanged(); } }
-        public Color BackColor { get { return backColor; } set { backColor = value; Options.UseBackColor = true; OnChanged(); } }
-        public Color ForeColor { get { return foreColor; } set { foreColor = value; Options.UseForeColor = true; OnChanged(); } }
+        public Color BackColor { get { return backColor; } set { backColor = value; OnChanged(); } }
         public void SetFont(Font f) { Font = f; }
         void OnChanged() { if (Changed != null) Changed(this, EventArgs.Empty); }
         internal void ApplyTo(Control c)
         {
             if (font != null && Options.UseFont) c.Font = font;
-            if (!backColor.IsEmpty && Options.UseBackColor) c.BackColor = backColor;
-            if (!foreColor.IsEmpty && Options.UseForeColor) c.ForeColor = foreColor;
+            if (!backColor.IsEmpty) c.BackColor = backColor;
         }
     }
 
     public class AppearanceDefault
     {
-        public Color ForeColor { get; set; }
         public Color BackColor { get; set; }
-        public Font Font { get; set; }
     }
 
     // Holds tool tip settings.

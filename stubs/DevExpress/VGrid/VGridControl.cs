@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
@@ -46,13 +45,11 @@ namespace DevExpress.XtraVerticalGrid.Rows
 
     public class EditorRow : BaseRow
     {
-        public EditorRow() { }
         public EditorRow(string fieldName) { Properties.FieldName = fieldName; }
     }
 
     public class CategoryRow : BaseRow
     {
-        public CategoryRow() { }
         public CategoryRow(string caption) { Properties.Caption = caption; }
     }
 
@@ -76,7 +73,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
             }
         }
         public new int Add(BaseRow row) { base.Add(row); return Count - 1; }
-        public void AddRange(BaseRow[] rows) { foreach (BaseRow r in rows) Add(r); }
         VGridControl Grid { get { return parent != null ? parent.Grid : grid; } }
         protected override void InsertItem(int index, BaseRow item)
         {
