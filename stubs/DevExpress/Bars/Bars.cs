@@ -201,8 +201,6 @@ namespace DevExpress.XtraBars
         readonly List<BarItemLink> links = new List<BarItemLink>();
         readonly object owner;
         internal BarItemLinkCollection(object owner) { this.owner = owner; }
-        public int Count { get { return links.Count; } }
-        public BarItemLink this[int index] { get { return links[index]; } }
         internal BarItemLink Add(BarItem item)
         {
             BarItemLink l = new BarItemLink(item) { Links = this };
@@ -349,7 +347,6 @@ namespace DevExpress.XtraBars
         bool syncing;
         public RepositoryItem Edit { get; set; }
         public int Width { get; set; } = 100;
-        public event EventHandler EditValueChanged;
         public object EditValue
         {
             get { return editValue; }
@@ -359,7 +356,6 @@ namespace DevExpress.XtraBars
                 syncing = true;
                 foreach (ToolStripControlHost h in Views.OfType<ToolStripControlHost>()) ((BaseEdit)h.Control).EditValue = value;
                 syncing = false;
-                if (EditValueChanged != null) EditValueChanged(this, EventArgs.Empty);
             }
         }
         protected override ToolStripItem CreateView(BarItemLink link, bool inMenu)

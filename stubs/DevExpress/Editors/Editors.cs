@@ -160,7 +160,7 @@ namespace DevExpress.XtraEditors
         protected ComboBox Combo { get { return (ComboBox)Inner; } }
         protected override bool ShowsButtons { get { return false; } }
         protected override bool TextIsValue { get { return Combo.DropDownStyle == ComboBoxStyle.DropDown; } }
-        public event EventHandler SelectedIndexChanged, SelectedValueChanged;
+        public event EventHandler SelectedValueChanged;
         protected override Control CreateInner()
         {
             ComboBox cb = new ComboBox();
@@ -170,7 +170,6 @@ namespace DevExpress.XtraEditors
             {
                 if (syncing) return;
                 editValue = cb.SelectedItem;
-                if (SelectedIndexChanged != null) SelectedIndexChanged(this, e);
                 if (SelectedValueChanged != null) SelectedValueChanged(this, e);
                 OnEditValueChanged();
             };

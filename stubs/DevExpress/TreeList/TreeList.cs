@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils.Menu;
-using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Menu;
 using DevExpress.XtraTreeList.Nodes;
@@ -134,7 +133,6 @@ namespace DevExpress.XtraTreeList
         public TreeListColumnCollection Columns { get; private set; }
         public TreeListNodes Nodes { get; private set; }
         public TreeListNodesIterator NodesIterator { get; private set; }
-        public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public event PopupMenuShowingEventHandler PopupMenuShowing;
 
         public string KeyFieldName { get { return keyField; } set { keyField = value ?? ""; Rebuild(); } }
