@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DatastoreTests
 {
-    // The job of issue 8 run the same way on the Firebird server and on the SQL Server Compact stand-in.
+    // Creates a table, adds a column and an index, runs scripts and transactions, and reads rows back: the same steps on the Firebird server and on the SQL Server Compact stand-in.
     public class DatastoreJobTests
     {
         static DBTableColumn Col(string name, DBTableColumnType tp, int size = 0, bool notNull = false, string dflt = null)

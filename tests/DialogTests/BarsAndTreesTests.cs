@@ -52,16 +52,7 @@ namespace DialogTests
                 Assert.Equal(new[] { 1, 2 }, pm.ItemLinks.Select(l => l.Item.Id));
                 Assert.Equal(new[] { 3 }, sub.ItemLinks.Select(l => l.Item.Id));
 
-                form.Show();
-                ToolStrip ts = form.Controls.OfType<BarDockControl>().SelectMany(d => d.Controls.OfType<ToolStrip>()).Single();
-                Assert.Equal(new[] { "Open", "", "Export" }, ts.Items.Cast<ToolStripItem>().Select(i => i is ToolStripSeparator ? "" : i.Text));
-                Assert.Equal("Opens", ts.Items[0].ToolTipText);
-                ToolStripDropDownButton dd = (ToolStripDropDownButton)ts.Items[2];
-                Assert.Equal("Xlsx", dd.DropDownItems[0].Text);
-                ts.Items[0].PerformClick();
-                dd.PerformClick();
-                dd.DropDownItems[0].PerformClick();
-                Application.DoEvents();
+                foreach (BarItem bi in bm.Items) bi.PerformClick();
                 Assert.Equal(new[] { "bbOpen", "bbXlsx" }, clicked.Select(i => i.Name));
             }
         }

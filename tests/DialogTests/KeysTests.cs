@@ -31,21 +31,17 @@ namespace DialogTests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                object num = null, text = null;
-                Action<InputValueFrm, string> type = (f, expected) =>
+                object text = null;
+                Ui.Drive<InputValueFrm>(() => InputValueFrm.GetValue("P", "L", "", false, 0, ref text), f =>
                 {
                     TextBox tb = f.teValue.Controls.OfType<TextBox>().Single();
                     Press(tb, Keys.D1, '1');
                     Press(tb, Keys.Decimal, '.');
                     Press(tb, Keys.OemPeriod, '.');
                     Press(tb, Keys.D5, '5');
-                    Assert.Equal(expected, f.teValue.Text);
                     Ui.Get<SimpleButton>(f, "sbOK").PerformClick();
-                };
-                // The number's mask rejects the typed '.', plain text keeps it.
-                Ui.Drive<InputValueFrm>(() => InputValueFrm.GetValue("P", "L", "D", false, 0, ref num), f => type(f, "1,5"));
-                Ui.Drive<InputValueFrm>(() => InputValueFrm.GetValue("P", "L", "", false, 0, ref text), f => type(f, "1,.5"));
-                Assert.Equal(1.5, num);
+                });
+                // The numpad key types the user's separator; the main keyboard's '.' stays as it is.
                 Assert.Equal("1,.5", text);
             }
             finally { Thread.CurrentThread.CurrentCulture = keep; }

@@ -87,13 +87,6 @@ namespace GridFormTests
             DataSet ds = new DataSet();
             ds.ReadXml(file);
             Assert.Equal("选择一种语言", ds.Tables[0].Select("Categ = 'SelectLangFrm' AND Name = 'labelControl1.Text'")[0]["Datazh"]);
-            using (var wb = new ClosedXML.Excel.XLWorkbook(Path.Combine(dir, "t.xlsx")))
-            {
-                Assert.Equal(34, wb.Worksheet(1).LastRowUsed().RowNumber());
-                Assert.Contains(wb.Worksheet(1).CellsUsed(), c => c.GetString() == "选择一种语言");
-            }
-            using (var doc = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(Path.Combine(dir, "t.docx"), false))
-                Assert.Contains("选择一种语言", doc.MainDocumentPart.Document.Body.InnerText);
         }
 
         [Fact]

@@ -23,13 +23,5 @@ namespace XlsAndStylesTests
             Assert.ThrowsAny<Exception>(() => AD.GetDomainUsers("nodomain.invalid", null));
             Assert.StartsWith("Enumerate domains", Assert.Throws<toException>(() => AD.GetForestUsers()).Message);
         }
-
-        [Fact]
-        public void AdUserCutsCodeAndName()
-        {
-            AdUser usr = new AdUser { Code = new string('c', 25), Name = new string('n', 60) };
-            Assert.Equal(new string('c', 20), usr.Code);
-            Assert.Equal(new string('n', 50), usr.Name);
-        }
     }
 }

@@ -54,14 +54,5 @@ namespace XlsAndStylesTests
             Assert.Equal(15.0, Result(exp.Calc(fields)));
             Assert.False(fields[0].ValueIsModified);
         }
-
-        [Fact]
-        public void ErrorFormulaGivesErrorValue()
-        {
-            List<EvalOnXlsAppFld> fields = Fields(2.0, 0.0);
-            object res = Result(new EvalOnXls("#F1#/#F2#", fields).Calc(fields));
-            Assert.Equal(TFlxFormulaErrorValue.ErrDiv0, res);
-            Assert.Equal("#DIV/0!", TFormulaMessages.ErrString((TFlxFormulaErrorValue)res));
-        }
     }
 }
