@@ -144,9 +144,9 @@ namespace EvalExp
                     return Bool(0) && Bool(1);
                 case TokenType.NOT:
                     return !Bool(0);
-                case TokenType.MINUS when Nodes.Count == 1:
-                    return -Num(Arg(0));
             }
+            if (Token.Type == TokenType.MINUS && Nodes.Count == 1)
+                return -Num(Arg(0));
 
             object x = Arg(0), y = Arg(1);
             bool numbers = IsNumber(x) && IsNumber(y);

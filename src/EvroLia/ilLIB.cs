@@ -147,7 +147,8 @@ namespace EvroLia
         /// <summary>A number in the user's format; 0 when the text is none.</summary>
         public static double s2d(string s)
         {
-            return s.ToDoubleEx(out double d) ? d : 0d;
+            double d;
+            return s.ToDoubleEx(out d) ? d : 0d;
         }
 
         #endregion

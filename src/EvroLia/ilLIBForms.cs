@@ -48,22 +48,26 @@ namespace EvroLia
         public static void PrepareControl(Control ctrl, Control c, bool editable)
         {
             string s;
-            if (c is CheckEdit ce)
+            CheckEdit ce = c as CheckEdit;
+            BaseEdit be = c as BaseEdit;
+            GridView gv = c is GridControl ? (c as GridControl).MainView as GridView : null;
+            TreeList tl = c as TreeList;
+            if (ce != null)
             {
                 if ((s = GetRsrcDataOnCtrl(ctrl, c.Name + ".Caption")) != null) ce.Properties.Caption = s;
             }
-            else if (!(c is BaseEdit))
+            else if (be == null)
             {
                 if ((s = GetRsrcDataOnCtrl(ctrl, c.Name + ".Text")) != null) c.Text = s;
             }
-            if (!editable && c is BaseEdit be) be.Properties.ReadOnly = true;
+            if (!editable && be != null) be.Properties.ReadOnly = true;
 
-            if (c is GridControl gc && gc.MainView is GridView gv)
+            if (gv != null)
                 foreach (GridColumn col in gv.Columns)
                 {
                     if ((s = GetRsrcDataOnCtrl(ctrl, col.Name + ".Caption")) != null) col.Caption = s;
                 }
-            else if (c is TreeList tl)
+            else if (tl != null)
                 foreach (TreeListColumn col in tl.Columns)
                 {
                     if ((s = GetRsrcDataOnCtrl(ctrl, col.Name + ".Caption")) != null) col.Caption = s;
@@ -115,9 +119,11 @@ namespace EvroLia
         static XElement LayoutOf(Control ctrl)
         {
             XElement e = new XElement("Ctrl", new XAttribute("name", ctrl.Name));
-            if (ctrl is GridControl gc && gc.MainView is GridView gv)
+            GridView gv = ctrl is GridControl ? (ctrl as GridControl).MainView as GridView : null;
+            TreeList tl = ctrl as TreeList;
+            if (gv != null)
                 foreach (GridColumn c in gv.Columns) e.Add(Col(c.FieldName, c.VisibleIndex, c.Width, c.Visible));
-            else if (ctrl is TreeList tl)
+            else if (tl != null)
                 foreach (TreeListColumn c in tl.Columns) e.Add(Col(c.FieldName, c.VisibleIndex, c.Width, c.Visible));
             else return null;
             return e;
@@ -125,20 +131,22 @@ namespace EvroLia
 
         static void ApplyLayout(Control ctrl, XElement e)
         {
+            GridView gv = ctrl is GridControl ? (ctrl as GridControl).MainView as GridView : null;
+            TreeList tl = ctrl as TreeList;
             // Visible columns take their places in rising order, so the stored order comes back.
             foreach (XElement c in e.Elements("Col").OrderBy(x => (int)x.Attribute("i")))
             {
                 string f = (string)c.Attribute("f");
                 int i = (int)c.Attribute("i"), w = (int)c.Attribute("w");
                 bool v = (bool)c.Attribute("v");
-                if (ctrl is GridControl gc && gc.MainView is GridView gv)
+                if (gv != null)
                     foreach (GridColumn col in gv.Columns.Cast<GridColumn>().Where(x => x.FieldName == f))
                     {
                         col.Width = w;
                         col.Visible = v;
                         if (v) col.VisibleIndex = i;
                     }
-                else if (ctrl is TreeList tl)
+                else if (tl != null)
                     foreach (TreeListColumn col in tl.Columns.Cast<TreeListColumn>().Where(x => x.FieldName == f))
                     {
                         col.Width = w;
