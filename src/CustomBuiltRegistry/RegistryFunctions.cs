@@ -466,7 +466,7 @@ namespace CustomBuiltRegistry
                     }
                     else if (!IncludeParent && RegistryFunctions.Internal.FindShortSubKeyPath(subkey) != RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode))
                     {
-                        if (!RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(subkey)) && !IncludeParent)
+                        if (RegistryFunctions.Internal.FindShortSubKeyPath(subkey).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode)) && !IncludeParent)
                         {
                             SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                         }
@@ -552,7 +552,7 @@ namespace CustomBuiltRegistry
                     }
                     else if (!IncludeParent && RegistryFunctions.Internal.FindShortSubKeyPath(subkey) != RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode))
                     {
-                        if (!RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(subkey)) && !IncludeParent)
+                        if (RegistryFunctions.Internal.FindShortSubKeyPath(subkey).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode)) && !IncludeParent)
                         {
                             SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                         }
@@ -618,7 +618,7 @@ namespace CustomBuiltRegistry
 
                 foreach (string node in tempSplitStr)
                 {
-                    processedStr += "//SubKey[@Name = '" + node + "']";
+                    processedStr += "/SubKey[@Name = '" + node + "']";
                 }
 
                 return processedStr;

@@ -21,7 +21,7 @@ namespace CustomBuiltRegistry
                 hashMD5Provider = null;
                 desCryptoProvider.Key = byteHash;
                 desCryptoProvider.Mode = CipherMode.ECB;
-                byteBuff = ASCIIEncoding.ASCII.GetBytes(PlainText);
+                byteBuff = Encoding.UTF8.GetBytes(PlainText);
                 string strEncrypted = System.Convert.ToBase64String(desCryptoProvider.CreateEncryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
                 string notOriginalString = strEncrypted.Replace('/', '$');
                 return notOriginalString;
@@ -50,7 +50,7 @@ namespace CustomBuiltRegistry
                 desCryptoProvider.Key = byteHash;
                 desCryptoProvider.Mode = CipherMode.ECB;
                 byteBuff = System.Convert.FromBase64String(CorrectedString);
-                string strDecrypted = System.Text.ASCIIEncoding.ASCII.GetString(desCryptoProvider.CreateDecryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
+                string strDecrypted = Encoding.UTF8.GetString(desCryptoProvider.CreateDecryptor().TransformFinalBlock(byteBuff, 0, byteBuff.Length));
                 return strDecrypted;
             }
             catch

@@ -13,6 +13,11 @@ namespace RegistryTests
             Assert.True(RegistryFunctions.SetKeyValue("/Base/App/Window", "Width", "800", true));
             Assert.True(RegistryFunctions.SetKeyValue("/Base/App/Window", "Width", "1024", true));
             Assert.Equal("1024", RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            // Each path step is a child of the one before, so /Base/Window is not /Base/App/Window.
+            Assert.True(RegistryFunctions.SetKeyValue("/Base/Window", "Width", "333", true));
+            Assert.Equal("1024", RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            Assert.True(RegistryFunctions.SetKeyValue("/Base/App/Window", "User", "Müller", true));
+            Assert.True(RegistryFunctions.SetKeyValue("/Base/Global", "Lang", "de", true));
 
             string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
             Assert.True(RegistryFunctions.ExportRegistryHive(file));
@@ -26,6 +31,13 @@ namespace RegistryTests
             Assert.Null(RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
             string hidden = "/Base/" + TDESEncryption.Encrypt("App", "secret");
             Assert.True(RegistryFunctions.DecryptSubKeyPath(hidden, true, "secret"));
+            Assert.Equal("1024", RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            Assert.Equal("Müller", RegistryFunctions.GetKeyValue("/Base/App/Window", "User"));
+            // Without the parent only the subkeys below it are renamed; the target keeps its name.
+            Assert.True(RegistryFunctions.EncryptSubKeyPath("/Base/App", false, "secret"));
+            Assert.Equal("de", RegistryFunctions.GetKeyValue("/Base/Global", "Lang"));
+            Assert.Null(RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
+            Assert.True(RegistryFunctions.DecryptSubKeyPath("/Base/App", false, "secret"));
             Assert.Equal("1024", RegistryFunctions.GetKeyValue("/Base/App/Window", "Width"));
 
             Assert.True(RegistryFunctions.DeleteKey("/Base/App/Window", "Width", false));
