@@ -44,11 +44,11 @@ namespace EvroLia
         }
 
         /// <summary>
-        /// Stores BarItem, but placement always looks up by ButtonId, which stays 0 here.
+        /// Stores BarItem and takes ButtonId from it, since placement looks the item up by ButtonId.
         /// </summary>
         public ButtonLink(BarItem bi, bool beginGroup = false)
         {
-            BarItem = bi; BeginGroup = beginGroup;
+            BarItem = bi; ButtonId = bi.Id; BeginGroup = beginGroup;
         }
         #endregion
 

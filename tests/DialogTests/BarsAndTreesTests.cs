@@ -41,15 +41,15 @@ namespace DialogTests
                 Assert.Equal(BarItemPaintStyle.CaptionInMenu, bm.Items[2].PaintStyle);
                 Assert.Equal("x", bm.Items[2].Tag);
 
-                // Unknown ids are skipped; a sub item's links already there are not added again from the popup.
+                // Unknown ids are skipped, a link made from an item places that item; a sub item's links already there are not added again from the popup.
                 List<ButtonLink> links = new List<ButtonLink> {
-                    new ButtonLink(1), new ButtonLink(2, true) { Items = new[] { new ButtonLink(3), new ButtonLink(99) } }, new ButtonLink(42) };
+                    new ButtonLink(1), new ButtonLink(2, true) { Items = new[] { new ButtonLink(3), new ButtonLink(99) } }, new ButtonLink(42), new ButtonLink(bm.Items[2]) };
                 ButtonLink.AddToBar(bar, links);
                 ButtonLink.AddToPopup(pm, links);
                 BarSubItem sub = (BarSubItem)bm.Items[1];
-                Assert.Equal(new[] { 1, 2 }, bar.ItemLinks.Select(l => l.Item.Id));
-                Assert.Equal(new[] { false, true }, bar.ItemLinks.Select(l => l.BeginGroup));
-                Assert.Equal(new[] { 1, 2 }, pm.ItemLinks.Select(l => l.Item.Id));
+                Assert.Equal(new[] { 1, 2, 3 }, bar.ItemLinks.Select(l => l.Item.Id));
+                Assert.Equal(new[] { false, true, false }, bar.ItemLinks.Select(l => l.BeginGroup));
+                Assert.Equal(new[] { 1, 2, 3 }, pm.ItemLinks.Select(l => l.Item.Id));
                 Assert.Equal(new[] { 3 }, sub.ItemLinks.Select(l => l.Item.Id));
 
                 foreach (BarItem bi in bm.Items) bi.PerformClick();
