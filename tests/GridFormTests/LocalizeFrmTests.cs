@@ -25,7 +25,7 @@ namespace GridFormTests
             Directory.CreateDirectory(dir);
             file = Path.Combine(dir, "LocalizedStrings.xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "LocalizedStrings.xml"), file);
-            ilAppSettings.AppSettings.Lang = "zh-CN";
+            ilAppSettings.AppSettings.Lang = "it-IT";
         }
 
         public void Dispose()
@@ -69,7 +69,7 @@ namespace GridFormTests
                     shown = gv.DataRowCount;
                     int r = gv.LocateByValue(0, gv.Columns["Name"], "labelControl1.Text");
                     gv.FocusedRowHandle = r;
-                    gv.SetRowCellValue(r, gv.Columns["Datazh"], "选择一种语言");
+                    gv.SetRowCellValue(r, gv.Columns["Datait"], "Scegli una lingua");
                     Click(f, "bbiSave");
                     Click(f, "bbiShowAll");
                     all = gv.DataRowCount;
@@ -86,7 +86,7 @@ namespace GridFormTests
             }
             DataSet ds = new DataSet();
             ds.ReadXml(file);
-            Assert.Equal("选择一种语言", ds.Tables[0].Select("Categ = 'SelectLangFrm' AND Name = 'labelControl1.Text'")[0]["Datazh"]);
+            Assert.Equal("Scegli una lingua", ds.Tables[0].Select("Categ = 'SelectLangFrm' AND Name = 'labelControl1.Text'")[0]["Datait"]);
         }
 
         [Fact]
