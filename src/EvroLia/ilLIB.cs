@@ -35,14 +35,7 @@ namespace EvroLia
         public static IExtensionServices ExtensionServices { get; set; }
 
         /// <summary>"zh" for "zh-CN": the suffix of the Data&lt;xx&gt; column of the resource table.</summary>
-        public static string LanguageTwoLetters
-        {
-            get
-            {
-                string lang = ilAppSettings.AppSettings.Lang;
-                return string.IsNullOrEmpty(lang) ? "en" : lang.Split('-')[0].ToLowerInvariant();
-            }
-        }
+        public static string LanguageTwoLetters { get { return ilStandardLIB.LangTwoLetters(ilAppSettings.AppSettings.Lang); } }
         public static bool LangIsChinese { get { return LanguageTwoLetters == "zh"; } }
 
         public static string ConfigAppSetting(string name)
@@ -62,19 +55,22 @@ namespace EvroLia
         /// <summary>The value of token name in "Name=Value;Name=Value" (names ignore case and surrounding spaces), or "".</summary>
         public static string ReadToken(string name, string text, string sep = ";")
         {
-            int i = FindToken(name, text, sep, out string[] parts);
+            string[] parts;
+            int i = FindToken(name, text, sep, out parts);
             return i < 0 ? "" : parts[i].Substring(parts[i].IndexOf('=') + 1).Trim();
         }
 
         public static bool TokenExists(string name, string text, string sep)
         {
-            return FindToken(name, text, sep, out _) >= 0;
+            string[] parts;
+            return FindToken(name, text, sep, out parts) >= 0;
         }
 
         /// <summary>text with token name set to value; a missing token is appended.</summary>
         public static string WriteToken(string name, string text, string value)
         {
-            int i = FindToken(name, text, ";", out string[] parts);
+            string[] parts;
+            int i = FindToken(name, text, ";", out parts);
             if (i < 0) return text + (text.Trim() == "" || text.TrimEnd().EndsWith(";") ? "" : ";") + name + "=" + value;
             parts[i] = parts[i].Substring(0, parts[i].IndexOf('=') + 1) + value;
             return string.Join(";", parts);
@@ -121,7 +117,8 @@ namespace EvroLia
 
         public static bool IsGuid(object o)
         {
-            return o != null && Guid.TryParse(o.ToString(), out _);
+            Guid g;
+            return o != null && Guid.TryParse(o.ToString(), out g);
         }
 
         public static bool IsZero(double d)
@@ -131,12 +128,13 @@ namespace EvroLia
 
         public static bool IsInteger(string s)
         {
-            return long.TryParse(s, NumberStyles.Integer, CultureInfo.CurrentCulture, out _);
+            long l;
+            return long.TryParse(s, NumberStyles.Integer, CultureInfo.CurrentCulture, out l);
         }
 
         public static bool IsEqual(string s1, string s2)
         {
-            return Compare(s1, s2) == 0;
+            return s1.IsEqual(s2);
         }
 
         public static int Compare(string s1, string s2)

@@ -62,6 +62,12 @@ namespace ILStandardLIB
             return Array.FindIndex(LanguagesName, n => n != "" && string.Equals(n, lang, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>"zh" for "zh-CN", "en" for none: the suffix of the Data&lt;xx&gt; column of the resource table.</summary>
+        public static string LangTwoLetters(string lang)
+        {
+            return string.IsNullOrEmpty(lang) ? "en" : lang.Split('-')[0].ToLowerInvariant();
+        }
+
         public static int LangIndexByDisplayName(string name)
         {
             return Array.IndexOf(Languages, name);
@@ -100,14 +106,7 @@ namespace ILStandardLIB
             }
 
             // "zh-CN" reads column Datazh.
-            static string LangColumn
-            {
-                get
-                {
-                    string lang = ilAppSettings == null || string.IsNullOrEmpty(ilAppSettings.Lang) ? "en" : ilAppSettings.Lang;
-                    return "Data" + lang.Split('-')[0].ToLowerInvariant();
-                }
-            }
+            static string LangColumn { get { return "Data" + LangTwoLetters(ilAppSettings == null ? null : ilAppSettings.Lang); } }
 
             static string RowText(DataRow dr)
             {
