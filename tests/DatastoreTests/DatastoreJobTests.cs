@@ -96,18 +96,11 @@ namespace DatastoreTests
         [Fact]
         public void Compact_Job()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "dstest_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            try
+            SharedRulesTests.WithStore("job.sdf", ds =>
             {
-                Datastore ds = Datastores.CreateDatastore(CompactSQLServerDatastore.PrepareConnectionString(Path.Combine(dir, "job.sdf")), ConnectionType.CompactSQLServer);
                 Assert.IsType<CompactSQLServerDatastore>(ds);
                 RunJob(ds, false, "no such table: NOPE");
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-            }
+            });
         }
     }
 }

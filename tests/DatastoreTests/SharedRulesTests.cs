@@ -18,6 +18,15 @@ namespace DatastoreTests
             return Datastores.CreateDatastore(CompactSQLServerDatastore.PrepareConnectionString(file), ConnectionType.CompactSQLServer);
         }
 
+        // Runs body on a Compact store whose file lies in a fresh temp folder, deleted afterwards.
+        internal static void WithStore(string fileName, Action<Datastore> body)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dstest_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try { body(Store(Path.Combine(dir, fileName))); }
+            finally { Directory.Delete(dir, true); }
+        }
+
         static string Norm(string sql)
         {
             return Regex.Replace(sql, @"\s+", " ").Trim();
@@ -54,11 +63,8 @@ namespace DatastoreTests
         [Fact]
         public void GetCommands_FieldFlagsAndExtension_BindOnUpdate()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "dstest_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            try
+            WithStore("ext.sdf", ds =>
             {
-                Datastore ds = Store(Path.Combine(dir, "ext.sdf"));
                 DataTable dt = Items();
                 dt.Columns["ID"].AutoIncrement = false;
                 string[] cmds = ds.GetCommands(dt, "T", "ID", "IncludeFields=id,NAME,PRICE;ExcludeFields=price", "2");
@@ -78,11 +84,7 @@ namespace DatastoreTests
                 DataRow row = ds.CreateAndLoadDatatable("T", "select * from T").Rows.Cast<DataRow>().Single();
                 Assert.Equal(new object[] { 3, "one", DBNull.Value, DBNull.Value }, row.ItemArray);
                 Assert.Equal("", ds.GetCmnd(dt, "T", "ID", "X", "", ""));
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-            }
+            });
         }
 
         [Fact]

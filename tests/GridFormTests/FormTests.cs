@@ -78,8 +78,8 @@ namespace GridFormTests
             }
         }
 
-        static DataGridView Dgv(GridControl gc) { return gc.Controls.OfType<DataGridView>().Single(); }
-        static string[] Shown(GridView gv) { return gv.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).Select(c => c.FieldName).ToArray(); }
+        static DataGridView Dgv(Control c) { return c.Controls.OfType<DataGridView>().Single(); }
+        internal static string[] Shown(GridView gv) { return gv.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).Select(c => c.FieldName).ToArray(); }
 
         [Fact]
         public void PrepareControlsTakesTextsFromTheResourceTable()
@@ -203,7 +203,7 @@ namespace GridFormTests
             Assert.IsType<RepositoryItemButtonEdit>(vg.Rows["rowPicker"].Properties.RowEdit);
             Assert.Equal(120, vg.RowHeaderWidth);
             string[] cells = null;
-            Show(p, f => cells = vg.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).ToArray());
+            Show(p, f => cells = Dgv(vg).Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).ToArray());
             Assert.Contains("Client=Ann", cells);
             Assert.Contains("Code name=A", cells);
         }

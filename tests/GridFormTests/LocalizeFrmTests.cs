@@ -105,7 +105,7 @@ namespace GridFormTests
                 string first = null;
                 var msgs = Ui.Drive<LocalizeFrm>(() => frm.ShowDialog(), f =>
                 {
-                    first = gv.Columns.ToArrayVisible().OrderBy(c => c.VisibleIndex).First().FieldName;
+                    first = FormTests.Shown(gv)[0];
                     gv.FocusedRowHandle = 0;
                     Click(f, "bbiCopyRow");
                     gv.FocusedRowHandle = 2;

@@ -47,7 +47,7 @@ namespace GridFormTests
             Assert.Equal("Colors", r.Item1.Text);
             GridView gv = r.Item1.SelGridView;
             Assert.False(gv.OptionsBehavior.Editable);
-            Assert.Equal(new[] { "Name" }, Array.ConvertAll(gv.Columns.ToArrayVisible(), c => c.FieldName));
+            Assert.Equal(new[] { "Name" }, FormTests.Shown(gv));
             r.Item1.Dispose();
         }
 
@@ -77,14 +77,6 @@ namespace GridFormTests
                 Assert.Equal(4, f.SelGridView.DataRowCount);
             using (ilSelFromDT f = new ilSelFromDT(Guid.Empty, Table(false), "ColorsSel", "Name", "Id", "Colors", DBNull.Value, ""))
                 Assert.False(f.bmSelFromDT.Bars["Tools"].Visible);
-        }
-    }
-
-    static class Cols
-    {
-        public static DevExpress.XtraGrid.Columns.GridColumn[] ToArrayVisible(this DevExpress.XtraGrid.Columns.GridColumnCollection c)
-        {
-            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(c, x => x.Visible));
         }
     }
 }

@@ -24,25 +24,16 @@ namespace XlsAndStylesTests
             ilAppSettings.AppSettings.RecentXlsFormulae = m_SavedRecent;
         }
 
-        static List<EvalOnXlsAppFld> Fields()
-        {
-            return new List<EvalOnXlsAppFld> {
-                new EvalOnXlsAppFld { Code = "F1", Name = "Width", Value = 2.0 },
-                new EvalOnXlsAppFld { Code = "F2", Name = "Height", Value = 0.0 } };
-        }
-
-        static T Get<T>(Form frm, string name) { return Ui.Get<T>(frm, name); }
-
         static List<BarItem> Menu(Form frm, string name)
         {
-            return Get<BarSubItem>(frm, name).ItemLinks.Select(l => l.Item).ToList();
+            return Ui.Get<BarSubItem>(frm, name).ItemLinks.Select(l => l.Item).ToList();
         }
 
         // Opens the dialog as a caller does and runs the steps on it once it shows.
         string Run(params Action<EvalOnXlsFrm>[] steps)
         {
             string result = null;
-            m_Messages = Ui.Drive(() => result = EvalOnXlsFrm.GetXlsFormula(Guid.Empty, "XlsAndStylesTests", Fields()), steps);
+            m_Messages = Ui.Drive(() => result = EvalOnXlsFrm.GetXlsFormula(Guid.Empty, "XlsAndStylesTests", EvalOnXlsTests.Fields(2.0, 0.0)), steps);
             return result;
         }
 
@@ -67,8 +58,8 @@ namespace XlsAndStylesTests
                 Menu(frm, "bbiColumns")[0].PerformClick();
                 Menu(frm, "bbiOperators")[3].PerformClick();
                 Menu(frm, "bbiColumns")[1].PerformClick();
-                Assert.Equal("#Width# * #Height#", Get<MemoEdit>(frm, "meFormulae").Text);
-                Get<SimpleButton>(frm, "btnOk").PerformClick();
+                Assert.Equal("#Width# * #Height#", Ui.Get<MemoEdit>(frm, "meFormulae").Text);
+                Ui.Get<SimpleButton>(frm, "btnOk").PerformClick();
             });
             Assert.Equal("#F1# * #F2#", result);
             Assert.Equal("#F1# * #F2#$$$#F1#+1", ilAppSettings.AppSettings.RecentXlsFormulae);
@@ -79,14 +70,14 @@ namespace XlsAndStylesTests
         public void RecentKeepsFifteenWithoutCaseDuplicates()
         {
             ilAppSettings.AppSettings.RecentXlsFormulae = string.Join("$$$", Enumerable.Range(1, 15).Select(i => "#F1#+" + i));
-            Action<EvalOnXlsFrm> ok = frm => Get<SimpleButton>(frm, "btnOk").PerformClick();
-            Run(frm => Get<MemoEdit>(frm, "meFormulae").Text = "SUM(#Width#)", ok);
+            Action<EvalOnXlsFrm> ok = frm => Ui.Get<SimpleButton>(frm, "btnOk").PerformClick();
+            Run(frm => Ui.Get<MemoEdit>(frm, "meFormulae").Text = "SUM(#Width#)", ok);
             List<string> recent = ilAppSettings.AppSettings.RecentXlsFormulae.Split(new[] { "$$$" }, StringSplitOptions.None).ToList();
             Assert.Equal(15, recent.Count);
             Assert.Equal("SUM(#F1#)", recent[0]);
             Assert.Equal("#F1#+14", recent[14]);
 
-            Run(frm => Get<MemoEdit>(frm, "meFormulae").Text = "sum(#Width#)", ok);
+            Run(frm => Ui.Get<MemoEdit>(frm, "meFormulae").Text = "sum(#Width#)", ok);
             recent = ilAppSettings.AppSettings.RecentXlsFormulae.Split(new[] { "$$$" }, StringSplitOptions.None).ToList();
             Assert.Equal(15, recent.Count);
             Assert.Equal("sum(#F1#)", recent[0]);
@@ -98,8 +89,8 @@ namespace XlsAndStylesTests
         {
             bool stillOpen = false;
             string result = Run(
-                frm => { Get<MemoEdit>(frm, "meFormulae").Text = "#Width#/#Height#"; Get<SimpleButton>(frm, "btnOk").PerformClick(); },
-                frm => { stillOpen = frm.Visible; Get<SimpleButton>(frm, "btnCancel").PerformClick(); });
+                frm => { Ui.Get<MemoEdit>(frm, "meFormulae").Text = "#Width#/#Height#"; Ui.Get<SimpleButton>(frm, "btnOk").PerformClick(); },
+                frm => { stillOpen = frm.Visible; Ui.Get<SimpleButton>(frm, "btnCancel").PerformClick(); });
             Assert.Null(result);
             Assert.True(stillOpen);
             Assert.Equal(new[] { "#DIV/0!" }, m_Messages);
@@ -112,9 +103,9 @@ namespace XlsAndStylesTests
             bool enabledAfter = true;
             Run(frm =>
             {
-                Get<BarButtonItem>(frm, "bbiClearRecent").PerformClick();
-                enabledAfter = Get<BarSubItem>(frm, "bbiResent").Enabled;
-                Get<SimpleButton>(frm, "btnCancel").PerformClick();
+                Ui.Get<BarButtonItem>(frm, "bbiClearRecent").PerformClick();
+                enabledAfter = Ui.Get<BarSubItem>(frm, "bbiResent").Enabled;
+                Ui.Get<SimpleButton>(frm, "btnCancel").PerformClick();
             });
             Assert.Equal("", ilAppSettings.AppSettings.RecentXlsFormulae);
             Assert.False(enabledAfter);

@@ -10,7 +10,7 @@ namespace XlsAndStylesTests
 {
     public class EvalOnXlsTests
     {
-        static List<EvalOnXlsAppFld> Fields(object width, object height)
+        internal static List<EvalOnXlsAppFld> Fields(object width, object height)
         {
             return new List<EvalOnXlsAppFld> {
                 new EvalOnXlsAppFld { Code = "F1", Name = "Width", Value = width },

@@ -42,8 +42,6 @@ namespace XlsAndStylesTests
             return ok;
         }
 
-        static T Ctrl<T>(Form frm, string name) where T : Control { return (T)frm.Controls.Find(name, true)[0]; }
-
         [Fact]
         public void DialogShowsStyleAndWritesChoicesOnOk()
         {
@@ -52,22 +50,22 @@ namespace XlsAndStylesTests
             TextStyle ts = new TextStyle { FontName = font, IsItalic = true, IsOverline = true };
             bool ok = RunDialog(ts, frm =>
             {
-                ComboBoxEdit cb = Ctrl<ComboBoxEdit>(frm, "cbFont");
+                ComboBoxEdit cb = Ui.Get<ComboBoxEdit>(frm, "cbFont");
                 Assert.Equal(families, cb.Properties.Items.Cast<string>());
                 Assert.Equal(font, cb.Properties.Items[cb.SelectedIndex]);
-                Assert.True(Ctrl<CheckEdit>(frm, "ceItalic").Checked);
-                Assert.False(Ctrl<CheckEdit>(frm, "ceBold").Checked);
-                TextBox preview = Ctrl<TextBox>(frm, "tbTest");
+                Assert.True(Ui.Get<CheckEdit>(frm, "ceItalic").Checked);
+                Assert.False(Ui.Get<CheckEdit>(frm, "ceBold").Checked);
+                TextBox preview = Ui.Get<TextBox>(frm, "tbTest");
                 Assert.Equal(FontStyle.Italic, preview.Font.Style);
                 Assert.Equal(50, preview.Font.Size);
                 Assert.False(string.IsNullOrEmpty(preview.Text));
 
                 cb.SelectedIndex = 0;
-                Ctrl<CheckEdit>(frm, "ceBold").Checked = true;
-                Ctrl<CheckEdit>(frm, "ceStrikeOut").Checked = true;
+                Ui.Get<CheckEdit>(frm, "ceBold").Checked = true;
+                Ui.Get<CheckEdit>(frm, "ceStrikeOut").Checked = true;
                 Assert.Equal(FontStyle.Italic | FontStyle.Bold | FontStyle.Strikeout, preview.Font.Style);
                 Assert.Equal(families[0], preview.Font.FontFamily.Name);
-                Ctrl<SimpleButton>(frm, "btnOk").PerformClick();
+                Ui.Get<SimpleButton>(frm, "btnOk").PerformClick();
             });
             Assert.True(ok);
             Assert.Equal(families[0], ts.FontName);
@@ -81,10 +79,10 @@ namespace XlsAndStylesTests
             TextStyle ts = new TextStyle { FontName = "NoSuchFont", IsUnderline = true };
             bool ok = RunDialog(ts, frm =>
             {
-                Assert.Equal(0, Ctrl<ComboBoxEdit>(frm, "cbFont").SelectedIndex);
-                Ctrl<CheckEdit>(frm, "ceUnderline").Checked = false;
-                Ctrl<CheckEdit>(frm, "ceBold").Checked = true;
-                Ctrl<SimpleButton>(frm, "btnCancel").PerformClick();
+                Assert.Equal(0, Ui.Get<ComboBoxEdit>(frm, "cbFont").SelectedIndex);
+                Ui.Get<CheckEdit>(frm, "ceUnderline").Checked = false;
+                Ui.Get<CheckEdit>(frm, "ceBold").Checked = true;
+                Ui.Get<SimpleButton>(frm, "btnCancel").PerformClick();
             });
             Assert.False(ok);
             Assert.Equal("NoSuchFont", ts.FontName);
