@@ -249,7 +249,7 @@ namespace DevExpress.XtraEditors
             DataTable t = p.Table;
             if (t != null && t.Columns.Contains(p.ValueMember))
                 foreach (DataRow r in p.Rows)
-                    Combo.Items.Add(new Entry { Value = r[p.ValueMember], Text = t.Columns.Contains(p.DisplayMember) ? Convert.ToString(r[p.DisplayMember]) : Convert.ToString(r[p.ValueMember]) });
+                    Combo.Items.Add(new Entry { Value = r[p.ValueMember], Text = p.RowText(r) });
             Combo.EndUpdate();
             Combo.Enabled = !p.ReadOnly;
             syncing = false;
@@ -261,7 +261,7 @@ namespace DevExpress.XtraEditors
             int i = 0;
             if (editValue != null && !(editValue is DBNull))
                 for (int k = 1; k < Combo.Items.Count; k++)
-                    if (Equals(((Entry)Combo.Items[k]).Value, editValue) || Convert.ToString(((Entry)Combo.Items[k]).Value) == Convert.ToString(editValue)) { i = k; break; }
+                    if (RepositoryItemLookUpEdit.KeyMatches(((Entry)Combo.Items[k]).Value, editValue)) { i = k; break; }
             Combo.SelectedIndex = Combo.Items.Count > 0 ? i : -1;
             syncing = false;
         }

@@ -48,9 +48,7 @@ namespace DevExpress.XtraEditors.Repository
         }
         protected virtual string FormatValue(object value)
         {
-            if (value == null || value is DBNull) return "";
-            if (DisplayFormat.FormatString != "" && value is IFormattable) return ((IFormattable)value).ToString(DisplayFormat.FormatString, null);
-            return value.ToString();
+            return DisplayFormat.Format(value);
         }
         public virtual string GetDisplayText(object value)
         {
@@ -117,7 +115,6 @@ namespace DevExpress.XtraEditors.Repository
             Clear();
             foreach (object o in l) Add(o);
             sorting = false;
-            owner.ItemsChanged();
         }
         protected override void InsertItem(int index, object item)
         {
@@ -159,13 +156,22 @@ namespace DevExpress.XtraEditors.Repository
         public DataRow GetRowByKeyValue(object value)
         {
             if (value == null || value is DBNull || Table == null || !Table.Columns.Contains(ValueMember)) return null;
-            return Rows.FirstOrDefault(r => object.Equals(r[ValueMember], value) || Convert.ToString(r[ValueMember]) == Convert.ToString(value));
+            return Rows.FirstOrDefault(r => KeyMatches(r[ValueMember], value));
+        }
+        // A key matches as the same value or as the same text (an int key finds a row by "3").
+        internal static bool KeyMatches(object key, object value)
+        {
+            return object.Equals(key, value) || Convert.ToString(key) == Convert.ToString(value);
+        }
+        // The row's display member, else its value member.
+        internal string RowText(DataRow r)
+        {
+            return Table.Columns.Contains(DisplayMember) ? Convert.ToString(r[DisplayMember]) : Convert.ToString(r[ValueMember]);
         }
         protected override string FormatValue(object value)
         {
             DataRow r = GetRowByKeyValue(value);
-            if (r == null) return "";
-            return Table.Columns.Contains(DisplayMember) ? Convert.ToString(r[DisplayMember]) : Convert.ToString(value);
+            return r == null ? "" : RowText(r);
         }
     }
 

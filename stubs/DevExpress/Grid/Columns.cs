@@ -86,10 +86,7 @@ namespace DevExpress.XtraGrid.Columns
         internal string GetDisplayText(object value)
         {
             RepositoryItem ri = columnEdit ?? View?.DefaultItem(this);
-            if (ri != null) return ri.GetDisplayText(value);
-            if (value == null || value is DBNull) return "";
-            if (DisplayFormat.FormatString != "" && value is IFormattable) return ((IFormattable)value).ToString(DisplayFormat.FormatString, null);
-            return value.ToString();
+            return ri != null ? ri.GetDisplayText(value) : DisplayFormat.Format(value);
         }
     }
 

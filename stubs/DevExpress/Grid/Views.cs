@@ -147,7 +147,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 dc.Visible = c.Visible;
             }
             int n = 0;
-            foreach (GridColumn c in Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).Concat(Columns.Where(c => !c.Visible)))
+            foreach (GridColumn c in VisibleColumns.Concat(Columns.Where(c => !c.Visible)))
                 c.DgvColumn.DisplayIndex = n++;
             IBindingList bl = List as IBindingList;
             dgv.MultiSelect = OptionsSelection.MultiSelect;

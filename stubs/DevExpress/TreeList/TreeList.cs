@@ -25,7 +25,6 @@ namespace DevExpress.XtraTreeList.Nodes
     public class TreeListNode
     {
         internal object Item;
-        internal TreeNode View;
         internal TreeListNode(TreeList tree, TreeListNode parent, object item)
         {
             TreeList = tree; ParentNode = parent; Item = item;
@@ -221,12 +220,12 @@ namespace DevExpress.XtraTreeList
             foreach (object i in items)
             {
                 TreeListNode n = new TreeListNode(this, parent, i);
-                n.View = new TreeNode(string.Join(" | ", cols.Select(c => Convert.ToString(Value(i, c.FieldName))))) { Tag = n };
+                TreeNode view = new TreeNode(string.Join(" | ", cols.Select(c => Convert.ToString(Value(i, c.FieldName))))) { Tag = n };
                 nodes.Add(n);
-                views.Add(n.View);
-                if (i == focused) tv.SelectedNode = n.View;
+                views.Add(view);
+                if (i == focused) tv.SelectedNode = view;
                 List<object> sub;
-                if (children.TryGetValue(Convert.ToString(Value(i, keyField)), out sub)) Add(sub, n, n.Nodes, n.View.Nodes, children, cols, focused);
+                if (children.TryGetValue(Convert.ToString(Value(i, keyField)), out sub)) Add(sub, n, n.Nodes, view.Nodes, children, cols, focused);
             }
         }
     }

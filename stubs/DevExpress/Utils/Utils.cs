@@ -16,6 +16,12 @@ namespace DevExpress.Utils
     {
         public FormatType FormatType { get; set; }
         public string FormatString { get; set; } = "";
+        internal string Format(object value)
+        {
+            if (value == null || value is DBNull) return "";
+            if (FormatString != "" && value is IFormattable) return ((IFormattable)value).ToString(FormatString, null);
+            return value.ToString();
+        }
     }
 
     public class AppearanceOptions
