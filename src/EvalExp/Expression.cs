@@ -59,21 +59,24 @@ namespace EvalExp
         public static T Eval<T>(string expression)
         {
             Object res = null;
+            string error = null;
             try
             {
                 // The context is not reset, so variables from earlier evaluations stay visible;
                 // the first parse error's message, or an exception's message, is returned in place
-                // of a value.
+                // of a value, or thrown as an exception's message where T cannot hold it.
                 var exp = new Expression(expression, false);
                 if (exp.tree.Errors.Count > 0)
-                    res = exp.tree.Errors[0].Message;
+                    res = error = exp.tree.Errors[0].Message;
                 else res = exp.Eval();
             }
             catch (Exception err)
             {
-                res = err.Message;
+                res = error = err.Message;
             }
 
+            if (error != null && !(res is T))
+                throw new Exception(error);
             return (res==null) ? default(T) : (T)res;
         }
 

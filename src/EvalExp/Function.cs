@@ -62,6 +62,7 @@ namespace EvalExp
 
         public DynamicFunction(string name, ParseNode node, Variables args, int minParameters = 0, int maxParameters = 0)
 		{
+			Name = name;
 			Node = node;
 			Arguments = args;
 			MinParameters = minParameters;

@@ -4,20 +4,19 @@ using System.Collections.Generic;
 namespace EvalExp
 {
     /// <summary>
-    /// Equality is always case-insensitive, but the hash depends on VariablesCaseInsensitive.
+    /// Equality and hash both follow VariablesCaseInsensitive.
     /// </summary>
     internal class ExpVariableEqualityComparer : IEqualityComparer<string>
     {
         public bool Equals(string s1, string s2)
         {
-            return s1.Equals(s2, StringComparison.OrdinalIgnoreCase);
+            return s1.Equals(s2, Variables.VariablesCaseInsensitive ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
         }
 
         public int GetHashCode(string s)
         {
-            // Upper-casing keeps equal names hashing alike; when the flag is false, "A" and "a"
-            // compare equal but may hash apart, so lookups may miss.
-            return Variables.VariablesCaseInsensitive ? s.ToUpper().GetHashCode() : s.GetHashCode();
+            // The ordinal case-insensitive hash keeps names that compare equal hashing alike in any culture.
+            return Variables.VariablesCaseInsensitive ? StringComparer.OrdinalIgnoreCase.GetHashCode(s) : s.GetHashCode();
         }
     }
 

@@ -77,6 +77,22 @@ namespace EvalExpTests
             Assert.Equal("Function 'g' takes 1 arguments, not 2", Expression.Eval("g(a) := a; g(1, 2)"));
             Assert.Equal("Function 'nope' is not defined", Expression.Eval("nope(1)"));
             Assert.Equal("Syntax error at character 11: expected ')', found end of input", Expression.Eval("1 + (2 * 3"));
+            Assert.Equal("Function 'nope' is not defined", Assert.Throws<Exception>(() => Expression.Eval<double>("nope(1)")).Message);
+        }
+
+        [Fact]
+        public void NamesDifferingInCaseMatchInTurkishCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+            try
+            {
+                Assert.Equal(4.0, Expression.Eval("index := 3; INDEX + 1"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
