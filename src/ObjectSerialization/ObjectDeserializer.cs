@@ -112,22 +112,29 @@ namespace ObjectSerialization
                 var assembly = System.Reflection.Assembly.Load(m_SourceAssembly);
                 // The type name is the assembly name plus the element's name attribute, so with
                 // assembly "Model" and name "Shape" the lookup is "Model.Shape"; the written
-                // namespace attribute is not consulted, and an unknown type yields null unless the
-                // property holds a list, which is built from its declared type.
+                // namespace attribute is only consulted for System types, and an unknown type yields
+                // null unless the property holds a list, which is built from its declared type.
                 type = assembly.GetType(m_SourceAssembly + "." + element.Attribute("name").Value, false);
                 if (type == null && property != null && typeof(IList).IsAssignableFrom(property.PropertyType)) type = property.PropertyType;
+                // Numbers, strings, dates and decimals in a list, and arrays of them, carry their
+                // System type name.
+                if (type == null && (String)element.Attribute("namespace") == "System") type = Type.GetType("System." + element.Attribute("name").Value, false);
 
                 if (type == null)
                     return null;
                 if (type.IsEnum) return Enum.Parse(type, element.Value);
+                if (type == typeof(DateTime)) return DateTime.Parse(element.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                if (type.IsPrimitive || type == typeof(String) || type == typeof(Decimal)) return Convert.ChangeType(element.Value, type, CultureInfo.InvariantCulture);
 
-                // Only types whose first public constructor takes no parameters are built; a type
-                // with no public constructor, or with a parameterised first one, yields null.
-                if (type.GetConstructors().Length == 0 || (type.GetConstructors().Length != 0 && type.GetConstructors()[0].GetParameters().Length != 0))
+                // Only arrays and types whose first public constructor takes no parameters are
+                // built; another type with no public constructor, or with a parameterised first
+                // one, yields null.
+                if (!type.IsArray && (type.GetConstructors().Length == 0 || (type.GetConstructors().Length != 0 && type.GetConstructors()[0].GetParameters().Length != 0)))
                     return null;
                 try
                 {
-                    value = Activator.CreateInstance(type);
+                    // An array gets one slot per child element.
+                    value = type.IsArray ? Array.CreateInstance(type.GetElementType(), element.Elements().Count()) : Activator.CreateInstance(type);
                 }
                 catch
                 {
@@ -141,6 +148,10 @@ namespace ObjectSerialization
 
             if (isArray)
             {
+                // Each child element is one item, stored in document order.
+                int i = 0;
+                foreach (XElement el in element.Elements())
+                    ((Array)value).SetValue(pReadPropertyValue(null, null, el), i++);
             }
             else if (isIList)
             {
@@ -186,8 +197,8 @@ namespace ObjectSerialization
                 }
 
                 // Registration happens after the properties are filled, and Dictionary.Add throws
-                // if the same id appears twice; lists take the other branch and are never
-                // registered.
+                // if the same id appears twice; lists and arrays take the other branches and are
+                // never registered.
                 m_objects.Add(new Guid(element.Attribute("id").Value), value);
             }
             return value;

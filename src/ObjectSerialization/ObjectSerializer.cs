@@ -12,6 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using System.Xml.Linq;
 using DevExpress.XtraEditors;
 using System.Security.Permissions;
@@ -109,12 +110,15 @@ namespace ObjectSerialization
                 XElement e = null;
                 if (property != null)
                     e = new XElement(property.Name);
-                else e = new XElement(t.Name.Replace("`", "_"));
+                else e = new XElement(XmlConvert.EncodeLocalName(t.Name.Replace("`", "_")));
                 // Every element gets a fresh id, even one that ends up as a link.
                 Guid id = Guid.NewGuid();
 
                 Boolean isArray = false, isIList = false;
                 if (t.IsArray) isArray = true; else if (entity is IList) isIList = true;
+                // Strings, dates and decimals are written as text like the primitives, so equal
+                // values never become links.
+                Boolean isText = t.IsPrimitive || t == typeof(String) || t == typeof(DateTime) || t == typeof(Decimal);
 
                 e.Add(new XAttribute("id", id.ToString()));
                 e.Add(new XAttribute("name", t.Name));
@@ -137,7 +141,7 @@ namespace ObjectSerialization
                     foreach (Object propValue in (IList)entity)
                         pWritePropertyValue(null, propValue, e);
                 }
-                else if (!t.IsPrimitive && !t.IsEnum)
+                else if (!isText && !t.IsEnum)
                 {
                     // Registering before the properties are visited means a cycle back to this
                     // object is written as a link instead of recursing forever.
@@ -177,7 +181,7 @@ namespace ObjectSerialization
                     // Enums are written by name via ToString.
                     e.Value = entity.ToString();
                 }
-                else if (t.IsPrimitive)
+                else if (isText)
                 {
                     pWriteElementPrimitiveValue(entity, e);
                 }
@@ -209,9 +213,10 @@ namespace ObjectSerialization
         }
 
         /// <summary>
-        /// int, ulong, double and float are formatted with the invariant culture, so 1.5 stays 1.5 rather
-        /// than 1,5. Every other type uses its default ToString, which is the text
-        /// ObjectDeserializer parses back for Point, Size and Color.
+        /// int, ulong, double, float and decimal are formatted with the invariant culture, so 1.5 stays
+        /// 1.5 rather than 1,5, and a date in the round-trip form keeps its ticks and kind. Every other
+        /// type uses its default ToString, which is the text ObjectDeserializer parses back for Point,
+        /// Size and Color.
         /// </summary>
         private string pGetPrimitiveValue(object propertyValue)
         {
@@ -232,6 +237,12 @@ namespace ObjectSerialization
                     break;
                 case "Single":
                     value = ((float)propertyValue).ToString(CultureInfo.InvariantCulture);
+                    break;
+                case "Decimal":
+                    value = ((decimal)propertyValue).ToString(CultureInfo.InvariantCulture);
+                    break;
+                case "DateTime":
+                    value = ((DateTime)propertyValue).ToString("o", CultureInfo.InvariantCulture);
                     break;
 
                 default:

@@ -27,6 +27,14 @@ namespace EvroLiaTests
         [SerializeIgnore] public string Secret { get; set; }
     }
 
+    [Serializable]
+    public class Plain
+    {
+        public List<string> Words { get; set; } = new List<string>();
+        public List<DateTime> Dates { get; set; } = new List<DateTime>();
+        public List<decimal> Sums { get; set; } = new List<decimal>();
+    }
+
     public class SerializationTests
     {
         [Fact]
@@ -54,6 +62,30 @@ namespace EvroLiaTests
         {
             var back = (Drawing)new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new Drawing { Pen = Color.Red }));
             Assert.Equal(Color.Red, back.Pen);
+        }
+
+        [Fact]
+        public void PlainListItems_KeepTheirValues()
+        {
+            var p = new Plain { Words = { "a", "a" }, Dates = { new DateTime(2020, 1, 2, 3, 4, 5, 678, DateTimeKind.Utc) }, Sums = { 1.25m } };
+            MemoryStream ms = ilLIB.SerializeObject(p);
+            Assert.DoesNotContain("linkID", new StreamReader(new MemoryStream(ms.ToArray())).ReadToEnd());
+
+            var back = (Plain)new ObjectDeserializer("EvroLiaTests").Deserialize(ms);
+            Assert.Equal(p.Words, back.Words);
+            Assert.Equal(p.Dates, back.Dates);
+            Assert.Equal(DateTimeKind.Utc, back.Dates[0].Kind);
+            Assert.Equal(p.Sums, back.Sums);
+        }
+
+        [Fact]
+        public void Arrays_RoundTrip()
+        {
+            var parts = (Part[])new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new[] { new Part { Name = "a" } }));
+            Assert.Equal("a", Assert.Single(parts).Name);
+
+            var rows = (int[][])new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new[] { new[] { 1, 2 }, new[] { 3 } }));
+            Assert.Equal(new[] { new[] { 1, 2 }, new[] { 3 } }, rows);
         }
     }
 }
