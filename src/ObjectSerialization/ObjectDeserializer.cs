@@ -126,10 +126,9 @@ namespace ObjectSerialization
                 if (type == typeof(DateTime)) return DateTime.Parse(element.Value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
                 if (type.IsPrimitive || type == typeof(String) || type == typeof(Decimal)) return Convert.ChangeType(element.Value, type, CultureInfo.InvariantCulture);
 
-                // Only arrays and types whose first public constructor takes no parameters are
-                // built; another type with no public constructor, or with a parameterised first
-                // one, yields null.
-                if (!type.IsArray && (type.GetConstructors().Length == 0 || (type.GetConstructors().Length != 0 && type.GetConstructors()[0].GetParameters().Length != 0)))
+                // Only arrays and types with a public parameterless constructor are built; other
+                // types, and those whose instance cannot be created (an abstract one), yield null.
+                if (!type.IsArray && type.GetConstructor(Type.EmptyTypes) == null)
                     return null;
                 try
                 {
@@ -138,7 +137,7 @@ namespace ObjectSerialization
                 }
                 catch
                 {
-                    value = type.MakeGenericType();
+                    return null;
                 }
             }
             else type = value.GetType();

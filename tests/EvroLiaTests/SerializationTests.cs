@@ -35,6 +35,16 @@ namespace EvroLiaTests
         public List<decimal> Sums { get; set; } = new List<decimal>();
     }
 
+    [Serializable]
+    public class Node
+    {
+        public Node(string name) { Name = name; }
+        public Node() { }
+        public string Name { get; set; }
+        public Node Child { get; set; }
+        public Node Parent { get; set; }
+    }
+
     public class SerializationTests
     {
         [Fact]
@@ -86,6 +96,13 @@ namespace EvroLiaTests
 
             var rows = (int[][])new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new[] { new[] { 1, 2 }, new[] { 3 } }));
             Assert.Equal(new[] { new[] { 1, 2 }, new[] { 3 } }, rows);
+        }
+
+        [Fact]
+        public void ParameterlessConstructor_DeclaredSecond_IsUsed()
+        {
+            var back = (Node)new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new Node("n")));
+            Assert.Equal("n", back.Name);
         }
     }
 }
