@@ -25,8 +25,7 @@ namespace ObjectSerialization
     {
         /// <summary>
         /// Maps each element's id attribute to the instance built from it. It fills as objects
-        /// finish and is never cleared, so one deserializer instance keeps the ids from every
-        /// earlier call.
+        /// are created and is cleared per call, as links only point inside one document.
         /// </summary>
         Dictionary<Guid, Object> m_objects = null;
         /// <summary>
@@ -69,6 +68,7 @@ namespace ObjectSerialization
 
         public Object Deserialize(XElement element)
         {
+            m_objects.Clear();
             return pDeserialize(element);
         }
 
@@ -161,6 +161,10 @@ namespace ObjectSerialization
             }
             else
             {
+                // Registration happens before the properties are filled, so a child's link back to
+                // this object returns it; Dictionary.Add throws if the same id appears twice, and
+                // lists and arrays take the other branches and are never registered.
+                m_objects.Add(new Guid(element.Attribute("id").Value), value);
 
                 XElement propElement = element.Element("Properties");
                 if (propElement != null)
@@ -194,11 +198,6 @@ namespace ObjectSerialization
                         }
                     }
                 }
-
-                // Registration happens after the properties are filled, and Dictionary.Add throws
-                // if the same id appears twice; lists and arrays take the other branches and are
-                // never registered.
-                m_objects.Add(new Guid(element.Attribute("id").Value), value);
             }
             return value;
         }

@@ -104,5 +104,20 @@ namespace EvroLiaTests
             var back = (Node)new ObjectDeserializer("EvroLiaTests").Deserialize(ilLIB.SerializeObject(new Node("n")));
             Assert.Equal("n", back.Name);
         }
+
+        [Fact]
+        public void ChildLinkBackToParent_IsTheParent()
+        {
+            var n = new Node { Name = "p", Child = new Node { Name = "c" } };
+            n.Child.Parent = n;
+            MemoryStream ms = ilLIB.SerializeObject(n);
+
+            var reader = new ObjectDeserializer("EvroLiaTests");
+            var back = (Node)reader.Deserialize(ms);
+            Assert.Same(back, back.Child.Parent);
+            var again = (Node)reader.Deserialize(ms);
+            Assert.NotSame(back, again);
+            Assert.Same(again, again.Child.Parent);
+        }
     }
 }
