@@ -31,14 +31,20 @@ namespace ObjectSerialization
         List<String> m_namespaces = null;
         /// <summary>
         /// Objects already written in the current Serialize call, mapped to their element id; the
-        /// keys compare by the objects' own Equals and GetHashCode.
+        /// keys compare by reference, so distinct objects that Equals reports equal are each written.
         /// </summary>
         Dictionary<Object, Guid> m_objects = null;
 
         public ObjectSerializer(List<String> namespaces)
         {
             m_namespaces = namespaces;
-            m_objects = new Dictionary<object, Guid>();
+            m_objects = new Dictionary<object, Guid>(new ReferenceComparer());
+        }
+
+        private class ReferenceComparer : IEqualityComparer<Object>
+        {
+            bool IEqualityComparer<Object>.Equals(Object x, Object y) { return ReferenceEquals(x, y); }
+            int IEqualityComparer<Object>.GetHashCode(Object obj) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj); }
         }
 
         public void Serialize(Object entity, String fileName)
