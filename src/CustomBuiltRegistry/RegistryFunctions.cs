@@ -561,8 +561,12 @@ namespace CustomBuiltRegistry
 
                 foreach (XmlNode item in EntriesDict.Keys)
                 {
+                    string Name = TDESEncryption.Decrypt(item.Attributes["Name"].InnerText, EncryptionKey);
+                    string Content = TDESEncryption.Decrypt(item.Attributes["Content"].InnerText, EncryptionKey);
+                    if (Name == null || Content == null)
+                        return false;
                     DeleteKey(EntriesDict[item], item.Attributes["Name"].InnerText, false);
-                    SetKeyValue(EntriesDict[item], TDESEncryption.Decrypt(item.Attributes["Name"].InnerText, EncryptionKey), TDESEncryption.Decrypt(item.Attributes["Content"].InnerText, EncryptionKey), false);
+                    SetKeyValue(EntriesDict[item], Name, Content, false);
                 }
 
                 Dictionary<string, int> SubKeyDepths = new Dictionary<string, int>();
@@ -593,7 +597,10 @@ namespace CustomBuiltRegistry
                 foreach (string item in SubKeysSorted.Keys)
                 {
                     string current = item.Remove(0, item.LastIndexOf('/') + 1);
-                    RegistryFunctions.RenameSubKeyByPath(item, TDESEncryption.Decrypt(current, EncryptionKey));
+                    string Name = TDESEncryption.Decrypt(current, EncryptionKey);
+                    if (Name == null)
+                        return false;
+                    RegistryFunctions.RenameSubKeyByPath(item, Name);
                 }
 
                 return true;

@@ -71,5 +71,21 @@ namespace RegistryTests
             Assert.True(RegistryFunctions.CreateSubKey("/A", "C"));
             Assert.False(RegistryFunctions.SetKeyValue("/A/X", "K", "v", false));
         }
+
+        [Fact]
+        public void DecryptingWithAWrongKeyKeepsEntriesAndSubKeys()
+        {
+            RegistryFunctions.InitialiseDocument();
+            RegistryFunctions.SetKeyValue("/App/Window", "Width", "1024", true);
+            RegistryFunctions.CreateSubKeyTree("/Empty/Inner");
+            Assert.True(RegistryFunctions.EncryptSubKeyPath("/App", false, "secret"));
+            Assert.True(RegistryFunctions.EncryptSubKeyPath("/Empty", false, "secret"));
+            Assert.False(RegistryFunctions.DecryptSubKeyPath("/App", false, "wrong"));
+            Assert.False(RegistryFunctions.DecryptSubKeyPath("/Empty", false, "wrong"));
+            Assert.True(RegistryFunctions.DecryptSubKeyPath("/App", false, "secret"));
+            Assert.True(RegistryFunctions.DecryptSubKeyPath("/Empty", false, "secret"));
+            Assert.Equal("1024", RegistryFunctions.GetKeyValue("/App/Window", "Width"));
+            Assert.False(RegistryFunctions.CreateSubKey("/Empty", "Inner"));
+        }
     }
 }
