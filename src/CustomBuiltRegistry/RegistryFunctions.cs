@@ -333,6 +333,8 @@ namespace CustomBuiltRegistry
         /// </summary>
         public static void RemoveRedundancies()
         {
+            XmlDocument OldHive = Internal.hive;
+
             try
             {
                 XmlNodeList TargetNodes = Internal.hive.GetElementsByTagName("Entry");
@@ -340,12 +342,13 @@ namespace CustomBuiltRegistry
 
                 foreach (XmlNode item in TargetNodes)
                 {
-                    SetKeyValue(RegistryFunctions.Internal.FindShortSubKeyPath(item.ParentNode), item.Attributes["Name"].InnerText, item.Attributes["Content"].InnerText, true);
+                    if (!(SetKeyValue(RegistryFunctions.Internal.FindShortSubKeyPath(item.ParentNode), item.Attributes["Name"].InnerText, item.Attributes["Content"].InnerText, true)))
+                        throw new Exception();
                 }
             }
             catch
             {
-
+                Internal.hive = OldHive;
             }
         }
 

@@ -87,5 +87,17 @@ namespace RegistryTests
             Assert.Equal("1024", RegistryFunctions.GetKeyValue("/App/Window", "Width"));
             Assert.False(RegistryFunctions.CreateSubKey("/Empty", "Inner"));
         }
+
+        [Fact]
+        public void RemoveRedundanciesKeepsTheHiveWhenAnEntryCannotBeAddedAgain()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(file, "<Base><SubKey Name=\"Bob's\"><Entry Name=\"K\" Content=\"1\" /></SubKey><SubKey Name=\"App\"><Entry Name=\"K\" Content=\"2\" /></SubKey></Base>");
+            Assert.True(RegistryFunctions.ImportRegistryHive(file));
+            File.Delete(file);
+            RegistryFunctions.RemoveRedundancies();
+            Assert.NotNull(RegistryFunctions.Internal.hive.SelectSingleNode("Base/SubKey[@Name=\"Bob's\"]/Entry"));
+            Assert.Equal("2", RegistryFunctions.GetKeyValue("/App", "K"));
+        }
     }
 }
