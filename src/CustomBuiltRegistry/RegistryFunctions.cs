@@ -127,7 +127,7 @@ namespace CustomBuiltRegistry
                         XmlNode KeyNode = TargetNode.SelectSingleNode("Entry[@Name='" + Key + "']");
                         TargetNode.RemoveChild(KeyNode);
 
-                        if ((TargetNode.ChildNodes.Count == 0) & DeleteEmptySubKey)
+                        if ((TargetNode.ChildNodes.Count == 0) & DeleteEmptySubKey & (TargetNode != Internal.hive.DocumentElement))
                         {
                             TargetNode.ParentNode.RemoveChild(TargetNode);
                         }
