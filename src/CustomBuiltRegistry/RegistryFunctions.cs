@@ -451,7 +451,7 @@ namespace CustomBuiltRegistry
 
                 foreach (XmlNode entry in RegistryFunctions.Internal.hive.GetElementsByTagName("Entry"))
                 {
-                    if (Internal.FindShortSubKeyPathToKey(entry).Contains(Internal.FindShortSubKeyPath(TargetNode)))
+                    if ((Internal.FindShortSubKeyPathToKey(entry) + "/").StartsWith(Internal.FindShortSubKeyPath(TargetNode) + "/", StringComparison.Ordinal))
                     {
                         EntriesDict.Add(entry, Internal.FindShortSubKeyPathToKey(entry));
                     }
@@ -463,13 +463,13 @@ namespace CustomBuiltRegistry
                     {
                         SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                     }
-                    else if (IncludeParent && RegistryFunctions.Internal.FindShortSubKeyPath(subkey).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode)))
+                    else if (IncludeParent && (RegistryFunctions.Internal.FindShortSubKeyPath(subkey) + "/").StartsWith(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode) + "/", StringComparison.Ordinal))
                     {
                         SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                     }
                     else if (!IncludeParent && RegistryFunctions.Internal.FindShortSubKeyPath(subkey) != RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode))
                     {
-                        if (RegistryFunctions.Internal.FindShortSubKeyPath(subkey).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode)) && !IncludeParent)
+                        if ((RegistryFunctions.Internal.FindShortSubKeyPath(subkey) + "/").StartsWith(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode) + "/", StringComparison.Ordinal) && !IncludeParent)
                         {
                             SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                         }
@@ -537,7 +537,7 @@ namespace CustomBuiltRegistry
 
                 foreach (XmlNode entry in RegistryFunctions.Internal.hive.GetElementsByTagName("Entry"))
                 {
-                    if (Internal.FindShortSubKeyPathToKey(entry).Contains(Internal.FindShortSubKeyPath(TargetNode)))
+                    if ((Internal.FindShortSubKeyPathToKey(entry) + "/").StartsWith(Internal.FindShortSubKeyPath(TargetNode) + "/", StringComparison.Ordinal))
                     {
                         EntriesDict.Add(entry, Internal.FindShortSubKeyPathToKey(entry));
                     }
@@ -549,13 +549,13 @@ namespace CustomBuiltRegistry
                     {
                         SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                     }
-                    else if (IncludeParent && RegistryFunctions.Internal.FindShortSubKeyPath(subkey).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode)))
+                    else if (IncludeParent && (RegistryFunctions.Internal.FindShortSubKeyPath(subkey) + "/").StartsWith(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode) + "/", StringComparison.Ordinal))
                     {
                         SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                     }
                     else if (!IncludeParent && RegistryFunctions.Internal.FindShortSubKeyPath(subkey) != RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode))
                     {
-                        if (RegistryFunctions.Internal.FindShortSubKeyPath(subkey).Contains(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode)) && !IncludeParent)
+                        if ((RegistryFunctions.Internal.FindShortSubKeyPath(subkey) + "/").StartsWith(RegistryFunctions.Internal.FindShortSubKeyPath(TargetNode) + "/", StringComparison.Ordinal) && !IncludeParent)
                         {
                             SubKeysDict.Add(subkey, RegistryFunctions.Internal.FindShortSubKeyPath(subkey));
                         }

@@ -78,6 +78,18 @@ namespace RegistryTests
         }
 
         [Fact]
+        public void EncryptingASubKeyLeavesSiblingsWhoseNamesStartTheSame()
+        {
+            RegistryFunctions.InitialiseDocument();
+            RegistryFunctions.SetKeyValue("/a/x", "K", "1", true);
+            RegistryFunctions.SetKeyValue("/ab/y", "K", "2", true);
+            Assert.True(RegistryFunctions.EncryptSubKeyPath("/a", false, "secret"));
+            Assert.Equal("2", RegistryFunctions.GetKeyValue("/ab/y", "K"));
+            Assert.True(RegistryFunctions.EncryptSubKeyPath("/a", true, "secret"));
+            Assert.Equal("2", RegistryFunctions.GetKeyValue("/ab/y", "K"));
+        }
+
+        [Fact]
         public void DecryptingWithAWrongKeyKeepsEntriesAndSubKeys()
         {
             RegistryFunctions.InitialiseDocument();
