@@ -206,14 +206,14 @@ namespace CustomBuiltRegistry
 
                 if ((((SubKeyPathTree.Length == 0)) || ((SubKeyPathTree == "/"))) || (SubKeyPathTree.ToUpper() == "/BASE").GetHashCode() == (true).GetHashCode())
                     PathProcessed = "";
-                else if (SubKeyPathTree.ToUpper().StartsWith("/BASE"))
+                else if ((SubKeyPathTree.ToUpper() + "/").StartsWith("/BASE/"))
                     PathProcessed = SubKeyPathTree.Remove(0, 5).Insert(0, "/Base").Replace("/", "//");
-                else if (SubKeyPathTree.ToUpper().StartsWith("BASE"))
+                else if ((SubKeyPathTree.ToUpper() + "/").StartsWith("BASE/"))
                     PathProcessed = SubKeyPathTree.Remove(0, 4).Insert(0, "/Base").Replace("/", "//");
-                else if (SubKeyPathTree.StartsWith("/") & !(SubKeyPathTree.ToUpper().StartsWith("/BASE")))
-                    PathProcessed = SubKeyPathTree.Replace("/", "//");
-                else if (!(SubKeyPathTree.StartsWith("/")) & !(SubKeyPathTree.ToUpper().StartsWith("BASE")))
-                    PathProcessed = SubKeyPathTree.Replace("/", "//");
+                else if (SubKeyPathTree.StartsWith("/") & !((SubKeyPathTree.ToUpper() + "/").StartsWith("/BASE/")))
+                    PathProcessed = "//Base" + SubKeyPathTree.Replace("/", "//");
+                else if (!(SubKeyPathTree.StartsWith("/")) & !((SubKeyPathTree.ToUpper() + "/").StartsWith("BASE/")))
+                    PathProcessed = "//Base//" + SubKeyPathTree.Replace("/", "//");
 
                 XmlNode tempNode = RegistryFunctions.Internal.hive.DocumentElement;
                 string[] tempSplitStr = Internal.ReplaceFirst(PathProcessed, "//Base", "").Split(new string[] { "//" }, StringSplitOptions.RemoveEmptyEntries);
@@ -729,13 +729,13 @@ namespace CustomBuiltRegistry
 
                 if ((((Path.Length == 0)) || ((Path == "/"))) || (Path.ToUpper() == "/BASE").GetHashCode() == (true).GetHashCode())
                     BuiltXPath = Internal.ProcessRegistryPath("//Base");
-                else if (Path.ToUpper().StartsWith("/BASE"))
+                else if ((Path.ToUpper() + "/").StartsWith("/BASE/"))
                     BuiltXPath = Internal.ProcessRegistryPath(Path.Remove(0, 5).Insert(0, "/Base").Replace("/", "//"));
-                else if (Path.ToUpper().StartsWith("BASE"))
+                else if ((Path.ToUpper() + "/").StartsWith("BASE/"))
                     BuiltXPath = Internal.ProcessRegistryPath(Path.Remove(0, 4).Insert(0, "/Base").Replace("/", "//"));
-                else if (Path.StartsWith("/") & !(Path.ToUpper().StartsWith("/BASE")))
+                else if (Path.StartsWith("/") & !((Path.ToUpper() + "/").StartsWith("/BASE/")))
                     BuiltXPath = Internal.ProcessRegistryPath("//Base" + Path.Replace("/", "//"));
-                else if (!(Path.StartsWith("/")) & !(Path.ToUpper().StartsWith("BASE")))
+                else if (!(Path.StartsWith("/")) & !((Path.ToUpper() + "/").StartsWith("BASE/")))
                     BuiltXPath = Internal.ProcessRegistryPath("//Base//" + Path.Replace("/", "//"));
 
                 return BuiltXPath;

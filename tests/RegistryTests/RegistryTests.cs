@@ -77,6 +77,18 @@ namespace RegistryTests
             Assert.True(RegistryFunctions.SetKeyValue("/A", "K", "v", true));
         }
 
+        [Theory]
+        [InlineData("Basement/B")]
+        [InlineData("/Basement/B")]
+        [InlineData("/A/BaseLine")]
+        [InlineData("A/BaseLine")]
+        public void SubKeyNamesStartingWithBaseKeepTheirName(string path)
+        {
+            RegistryFunctions.InitialiseDocument();
+            Assert.True(RegistryFunctions.SetKeyValue(path, "K", "v", true));
+            Assert.Equal("v", RegistryFunctions.GetKeyValue("/Base/" + path.TrimStart('/'), "K"));
+        }
+
         [Fact]
         public void EncryptingASubKeyLeavesSiblingsWhoseNamesStartTheSame()
         {
