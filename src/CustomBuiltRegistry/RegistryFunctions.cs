@@ -305,7 +305,7 @@ namespace CustomBuiltRegistry
 
                 if (hiveNode.SelectSingleNode(BuiltXPath) != null)
                 {
-                    if (hiveNode.SelectSingleNode(BuiltXPath) != null)
+                    if (hiveNode.SelectSingleNode(BuiltXPath) != Internal.hive.DocumentElement)
                     {
                         XmlNode SubKeyToRemove = hiveNode.SelectSingleNode(BuiltXPath);
                         XmlNode Parent = SubKeyToRemove.ParentNode;

@@ -70,10 +70,11 @@ namespace RegistryTests
             Assert.True(RegistryFunctions.DeleteKey("/A/C", "K", true));
             Assert.True(RegistryFunctions.CreateSubKey("/A", "C"));
             Assert.False(RegistryFunctions.SetKeyValue("/A/X", "K", "v", false));
-            // The root stays when its last entry goes.
+            // The root stays when its last entry goes, and is no subkey to delete.
             RegistryFunctions.InitialiseDocument();
             Assert.True(RegistryFunctions.SetKeyValue("/Base", "K", "v", true));
             Assert.True(RegistryFunctions.DeleteKey("/Base", "K", true));
+            Assert.False(RegistryFunctions.DeleteSubKeyPath("/Base"));
             Assert.True(RegistryFunctions.SetKeyValue("/A", "K", "v", true));
         }
 
