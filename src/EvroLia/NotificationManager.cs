@@ -155,9 +155,9 @@ namespace EvroLia
                 {
                     try
                     {
-                        // Messages queued with addToQueue during this flush are added to the list
-                        // being enumerated, which throws; the finally still empties the queue.
-                        foreach (INotificationMessage msgFromQueue in m_NotificationMessagesQueue) SendNotificationToClients(msgFromQueue);
+                        // Messages queued with addToQueue during this flush join the end of the
+                        // list and are sent in the same pass; the finally then empties the queue.
+                        for (int i = 0; i < m_NotificationMessagesQueue.Count; i++) SendNotificationToClients(m_NotificationMessagesQueue[i]);
                     }
                     finally
                     {

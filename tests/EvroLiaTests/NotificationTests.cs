@@ -64,6 +64,21 @@ namespace EvroLiaTests
         }
 
         [Fact]
+        public void QueuedDuringFlush_DeliveredInTheSameFlush()
+        {
+            Add(m =>
+            {
+                if (m.CodeStr() == "ancSetButtons") Mgr.SendNotification(Msg(ApplicationNotificationCode.ancRefreshCaption), true);
+                if (m.CodeStr() == "ancRefreshCaption") Mgr.SendNotification(Msg(ApplicationNotificationCode.ancProjectOpened), true);
+                return true;
+            });
+            var c = Add();
+            Mgr.SendNotification(Msg(ApplicationNotificationCode.ancSetButtons));
+            Mgr.SendNotification(Msg(ApplicationNotificationCode.ancProjectNew));
+            Assert.Equal(new[] { "ancSetButtons", "ancRefreshCaption", "ancProjectOpened", "ancProjectNew" }, c.Got);
+        }
+
+        [Fact]
         public void GetData_FirstAnswer()
         {
             Add();
