@@ -70,7 +70,7 @@ namespace EvroLia
             }
             else
             {
-                ExtensionOpResult opRes = ilLIB.ExtensionServicesCall(extCall.extLoadAppSettings, null);
+                ExtensionOpResult opRes = ilLIB.ExtensionServicesCall(extCall.extLoadAppSettings, appSettingsGlobalFilePath);
                 if (opRes.Res) inputStream = opRes.Value as MemoryStream;
             }
 
@@ -106,14 +106,14 @@ namespace EvroLia
             UseMFactor = source.UseMFactor;
         }
         /// <summary>
-        /// File mode writes this serialized instance to AppSettingsGlobalCode; service mode makes
-        /// the call with a null argument.
+        /// File mode writes this serialized instance to AppSettingsGlobalCode; service mode passes
+        /// AppSettingsGlobalCode, so the service can tell these from the per-user settings.
         /// </summary>
         public void Save()
         {
             // save application settings
             if (ilLIB.AppFlags.AppSettingsInFile) ilLIB.StreamToFile(ilLIB.SerializeObject(this), AppSettingsGlobalCode);
-            else ilLIB.ExtensionServicesCall(extCall.extSaveAppSettings, null);
+            else ilLIB.ExtensionServicesCall(extCall.extSaveAppSettings, AppSettingsGlobalCode);
         }
         #endregion
 

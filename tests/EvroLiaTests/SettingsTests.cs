@@ -83,11 +83,12 @@ namespace EvroLiaTests
         class Services : IExtensionServices
         {
             public List<extCall> Calls = new List<extCall>();
-            public MemoryStream Stored;
+            public MemoryStream Stored, Global;
             public ExtensionOpResult Call(extCall callSpec, object flags = null)
             {
                 Calls.Add(callSpec);
-                return new ExtensionOpResult { Res = Stored != null, Value = Stored };
+                MemoryStream ms = flags as string == ilStandardLIB.ApplicationName + @"\AppSettingsGlobal.xml" ? Global : Stored;
+                return new ExtensionOpResult { Res = ms != null, Value = ms };
             }
             public bool ExtEnabled(string extCode, string extId) { return true; }
         }
@@ -112,6 +113,19 @@ namespace EvroLiaTests
             Assert.Equal(0, d.GetData("global"));
             Assert.Equal("extLoadAppSettings,extSaveAppSettings,extLoadAppSettings,extSaveAppSettings", d.GetData("calls"));
             Assert.False((bool)d.GetData("written"));
+            AppDomain.Unload(d);
+        }
+
+        [Fact]
+        public void InService_GlobalSettingsLoadTheirOwnData()
+        {
+            AppDomain d = Run(() =>
+            {
+                ilLIB.AppFlags.AppSettingsInFile = false;
+                ilLIB.ExtensionServices = new Services { Stored = ilLIB.SerializeObject(new ilAppSettings { LetterSize = 14 }), Global = ilLIB.SerializeObject(new ilAppSettingsGlobal { UseMFactor = 4 }) };
+                Out("read", ilAppSettings.AppSettings.LetterSize + "|" + ilAppSettingsGlobal.AppSettingsGlobal.UseMFactor);
+            });
+            Assert.Equal("14|4", d.GetData("read"));
             AppDomain.Unload(d);
         }
     }
