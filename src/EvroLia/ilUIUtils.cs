@@ -75,7 +75,7 @@ namespace EvroLia {
 
       if (ctrl is DevExpress.XtraGrid.GridControl) {
         var gc = ctrl as DevExpress.XtraGrid.GridControl;
-        foreach (DevExpress.XtraGrid.Views.Grid.GridView v in gc.ViewCollection)
+        foreach (DevExpress.XtraGrid.Views.Base.ColumnView v in gc.ViewCollection)
           foreach (DevExpress.XtraGrid.Columns.GridColumn gcol in v.Columns)
             if (dt.Columns[gcol.FieldName] != null)
               gcol.FieldName = dt.Columns[gcol.FieldName].ColumnName;

@@ -77,8 +77,13 @@ namespace DialogTests
             GridView gv = new GridView();
             gc.MainView = gv;
             gv.Columns.AddRange(new[] { new GridColumn { FieldName = "NAME", VisibleIndex = 0 }, new GridColumn { FieldName = "Missing", VisibleIndex = 1 } });
+            // A second view of another kind (a card view, say) is renamed too.
+            DevExpress.XtraGrid.Views.Base.ColumnView cv = new DevExpress.XtraGrid.Views.Base.ColumnView();
+            cv.Columns.Add(new GridColumn { FieldName = "parentID" });
+            gc.ViewCollection.Add(cv);
             gc.AssignDataSource(new DataView(dt));
             Assert.Equal(new[] { "Name", "Missing" }, gv.Columns.Select(c => c.FieldName));
+            Assert.Equal("ParentId", cv.Columns[0].FieldName);
             Assert.Equal("A1", gv.GetRowCellValue(1, gv.Columns[0]));
 
             TreeList tl = new TreeList { KeyFieldName = "ID", ParentFieldName = "parentid" };
