@@ -515,8 +515,9 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
             string FieldsToShow = ilLIB.ReadToken("FieldsToShow", Flag, ";");
             string FieldsToHide = ilLIB.ReadToken("FieldsToHide", Flag, ";");
             // Wrapping in commas allows a whole-name match. For example ",Name," does not hit
-            // "FullName".
+            // "FullName". FieldsToShow drops its brackets as in SetupGridColumns.
             if (FieldsToHide != "") FieldsToHide = "," + FieldsToHide + ",";
+            if (FieldsToShow != "") FieldsToShow = "," + FieldsToShow.Trim('[', ']') + ",";
             bool ShowXFields = ilLIB.ReadToken("ShowXFields", Flag, ";") == "1";
             bool ShowStdFields = ilLIB.ReadToken("ShowStandardFields", Flag, ";") == "1";
             // With no show filters in the flag, every field is shown except Id and the hidden
@@ -534,7 +535,7 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
                                             (bAllFldsStd ||
                                               (ShowXFields && (fn.IndexOf("xFld") == 0)) ||
                                               (ShowStdFields && (fn.IndexOf("xFld") != 0)) ||
-                                              (FieldsToShow.IndexOf(fn, 0, StringComparison.OrdinalIgnoreCase) >= 0));
+                                              (FieldsToShow.IndexOf("," + fn + ",", 0, StringComparison.OrdinalIgnoreCase) >= 0));
                     if (anEditorRow.Visible)
                     {
                         string lusp = "";

@@ -206,6 +206,13 @@ namespace GridFormTests
             Show(p, f => cells = Dgv(vg).Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).ToArray());
             Assert.Contains("Client=Ann", cells);
             Assert.Contains("Code name=A", cells);
+
+            // FieldsToShow matches whole names: "FullName" does not bring in "Name".
+            DataTable t = new DataTable();
+            t.Columns.Add("Id", typeof(int)); t.Columns.Add("Name"); t.Columns.Add("FullName");
+            VGridControl vg2 = new VGridControl();
+            p.SetupVerticalGrid(vg2, t, "FieldsToShow=FullName");
+            Assert.Equal(new[] { "rowFullName" }, vg2.Rows.Where(r => r.Visible).Select(r => r.Name));
         }
 
         public class LayoutFrm : ilForm
