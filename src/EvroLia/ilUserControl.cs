@@ -176,7 +176,7 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
 
             if (sender is RepositoryItemButtonEdit && ((RepositoryItemButtonEdit)sender).Tag != null)
                 BESpec = ((RepositoryItemButtonEdit)sender).Tag.ToString();
-            else if (sender is ButtonEdit && ((ButtonEdit)sender).Tag != null)
+            else if (sender is ButtonEdit && ((ButtonEdit)sender).Properties.Tag != null)
                 BESpec = ((ButtonEdit)sender).Properties.Tag.ToString();
             // When the control sits on a form, the form's handler is used instead of this one, so
             // a form can override display text for all its panels.
@@ -664,10 +664,11 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
                 string acol = ilStandardLIB.StrUpToToken(ref remSpec, ",");
                 if (acol == "") continue;
                 DataColumn dc = dt.Columns[acol];
-                // Only Double columns are summed. A name not found in the table is not filtered
-                // out here.
+                // Only Double columns are summed. A name not found in the table passes here and
+                // is skipped below when the view has no column of that name.
                 if ((dc != null) && (dc.DataType != System.Type.GetType("System.Double"))) continue;
                 GridColumn gc = aGridView.Columns[acol];
+                if (gc == null) continue;
                 string colfrmt = gc.DisplayFormat.FormatString;
                 if (colfrmt == "") colfrmt = "n2";
                 // For example, an empty column format becomes "{0:n2}", so a sum of 1234.5 shows
