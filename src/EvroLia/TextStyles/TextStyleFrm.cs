@@ -92,14 +92,22 @@ namespace EvroLia.TextStyles
         private void SetTestTextStyle()
         {
             // Flags are OR-ed, so with Bold and Underline checked the preview uses Bold|Underline
-            // at 50 points in the chosen family.
+            // at 50 points in the chosen family. A family without that style (one with no
+            // regular face, say) gets bold, italic or both added, whichever it has first.
             FontStyle fs = FontStyle.Regular;
             if (ceBold.Checked) fs |= FontStyle.Bold;
             if (ceItalic.Checked) fs |= FontStyle.Italic;
             if (ceUnderline.Checked) fs |= FontStyle.Underline;
             if (ceStrikeOut.Checked) fs |= FontStyle.Strikeout;
             string fontName = cbFont.Properties.Items[cbFont.SelectedIndex] as string;
+            FontStyle checkedFs = fs;
+            using (FontFamily ff = new FontFamily(fontName))
+                foreach (FontStyle add in new[] { FontStyle.Bold, FontStyle.Italic, FontStyle.Bold | FontStyle.Italic })
+                    if (!ff.IsStyleAvailable(fs)) fs = checkedFs | add;
+            // The preview's previous font is its own, so it is released once replaced.
+            Font oldFont = tbTest.Font;
             tbTest.Font = new Font(fontName, 50, fs);
+            oldFont.Dispose();
         }
 
         private void btnOk_Click(object sender, EventArgs e)
