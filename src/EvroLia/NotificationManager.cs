@@ -92,11 +92,11 @@ namespace EvroLia
                 Notifications.NotificationsManager.SendNotification(new NotificationManagerNotificationMessage(NotificationManagerNotificationCode.nmncRemovingClient, client));
                 if (client is System.Windows.Forms.Control)
                     ilUIUtils.CallBeforeDestruction(client as System.Windows.Forms.Control);
-                // Any exception from the notification or cleanup is swallowed, and then the client
-                // may stay registered.
-                m_NotificationClientsEx.Remove(nfdClient);
             }
+            // Any exception from the notification or cleanup is swallowed; the client is removed
+            // either way.
             catch { }
+            m_NotificationClientsEx.Remove(nfdClient);
         }
 
         public void RemoveClassNotifications(NotificationClientClass clientClass, Guid id)
