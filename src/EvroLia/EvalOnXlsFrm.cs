@@ -47,9 +47,10 @@ namespace EvroLia
 
         public static string GetXlsFormula(Guid operationId, string layoutCode, List<EvalOnXlsAppFld> columns)
         {
-            // The dialog instance is created once and reused; later calls only refresh the column
-            // menu when new columns are passed, so a null list keeps the previous columns. The
-            // operationId argument is not used, the first instance always gets Guid.Empty.
+            // The dialog instance is created once and reused; later calls take their layout code
+            // and refresh the column menu only when new columns are passed, so a null list keeps
+            // the previous columns. The operationId argument is not used, the first instance
+            // always gets Guid.Empty.
             if (m_EvalOnXlsFrm == null)
                 m_EvalOnXlsFrm = new EvalOnXlsFrm(Guid.Empty, layoutCode, columns);
             else if (columns != null)
@@ -57,6 +58,7 @@ namespace EvroLia
                 m_EvalOnXlsFrm.m_Fields = columns;
                 m_EvalOnXlsFrm.BuildColumns();
             }
+            m_EvalOnXlsFrm.m_LayoutCode = layoutCode;
 
             // The recent list is written only after OK, which IsValid gates, so only formulas that
             // evaluated are stored.
