@@ -61,6 +61,7 @@ namespace EvroLia
         {
             get
             {
+                if (ceLang.SelectedIndex < 0) return "";
                 return ILStandardLIB.ilStandardLIB.LanguagesName[ILStandardLIB.ilStandardLIB.LangIndexByDisplayName(ceLang.Properties.Items[ceLang.SelectedIndex].ToString())];
             }
         }
