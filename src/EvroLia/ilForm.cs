@@ -188,14 +188,14 @@ namespace EvroLia
             LayoutRestoredFromRegistry = false;
             FrmLayoutVersion = "";
             SetIcon();
-            this.FormClosing += ilForm_FormClosing;
+            this.FormClosed += ilForm_FormClosed;
         }
 
         #endregion
 
         #region events
 
-        private void ilForm_FormClosing(object sender, FormClosingEventArgs e)
+        private void ilForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             this.FrmClosing();
         }
@@ -452,12 +452,12 @@ namespace EvroLia
         }
 
         /// <summary>
-        /// Called when the container form is closing.
+        /// Called when the container form has closed.
         /// </summary>
         public virtual void FrmClosing()
         {
-            // This runs from FormClosing on every close attempt, including one that a later
-            // handler cancels.
+            // This runs from FormClosed, so a close that a FormClosing handler cancels keeps the
+            // form registered.
             ilUIUtils.CallBeforeDestruction(this);
             Notifications.NotificationsManager.RemoveNotificationClient(this as INotificationClient);
         }
@@ -483,7 +483,8 @@ namespace EvroLia
         /// </summary>
         private void InitializeComponent()
         {
-            this.ttcCommon = new DevExpress.Utils.ToolTipController();
+            this.components = new System.ComponentModel.Container();
+            this.ttcCommon = new DevExpress.Utils.ToolTipController(this.components);
             this.SuspendLayout();
             // 
             // ttcCommon
