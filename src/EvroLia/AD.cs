@@ -16,10 +16,10 @@ namespace EvroLia
                 try
                 {
                     // The domain context is created but unused; UserPrincipal.Current makes the
-                    // lookup.
-                    PrincipalContext pc = new PrincipalContext(ContextType.Domain);
-                    UserPrincipal usr = UserPrincipal.Current;
-                    return new AdUser() { Code = usr.SamAccountName, Name = usr.Name, Domain = Environment.UserDomainName };
+                    // lookup. Both are released on return.
+                    using (PrincipalContext pc = new PrincipalContext(ContextType.Domain))
+                    using (UserPrincipal usr = UserPrincipal.Current)
+                        return new AdUser() { Code = usr.SamAccountName, Name = usr.Name, Domain = Environment.UserDomainName };
                 }
                 catch (Exception e)
                 {
@@ -35,11 +35,13 @@ namespace EvroLia
         public static List<AdUser> GetDomainUsers(string domain, List<AdUser> users)
         {
             SearchResultCollection results = null;
+            DirectoryEntry directoryEntry = null;
+            DirectorySearcher searcher = null;
             try
             {
                 string ldapAddress = "LDAP://" + domain;
-                DirectoryEntry directoryEntry = new DirectoryEntry(ldapAddress);
-                DirectorySearcher searcher = new DirectorySearcher(directoryEntry);
+                directoryEntry = new DirectoryEntry(ldapAddress);
+                searcher = new DirectorySearcher(directoryEntry);
                 searcher.Filter = "(&(objectClass=user)(objectCategory=person))";
                 results = searcher.FindAll();
 
@@ -69,6 +71,8 @@ namespace EvroLia
             finally
             {
                 if (results != null) results.Dispose();
+                if (searcher != null) searcher.Dispose();
+                if (directoryEntry != null) directoryEntry.Dispose();
             }
 
             return users;

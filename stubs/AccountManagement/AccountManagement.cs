@@ -4,13 +4,15 @@ namespace System.DirectoryServices.AccountManagement
 {
     public enum ContextType { Domain }
 
-    public class PrincipalContext
+    public class PrincipalContext : IDisposable
     {
         public PrincipalContext(ContextType contextType) { }
+        public void Dispose() { }
     }
 
-    public class UserPrincipal
+    public class UserPrincipal : IDisposable
     {
+        public void Dispose() { }
         public string SamAccountName { get; private set; }
         public string Name { get; private set; }
 
