@@ -49,6 +49,9 @@ namespace DatastoreTests
                 "ALTER TABLE A ADD Y int GO\nselect * from CARGO\n  insert into A values (1)  \ninsert into A values (2)";
             Assert.Equal(new[] { "CREATE TABLE A (X int)", "ALTER TABLE A ADD Y int", "select * from CARGO\r\ninsert into A values (1)\r\ninsert into A values (2)" },
                 Store().PrepareScripts(script));
+            // A comment closed after text, or with code after it on its line, ends there.
+            Assert.Equal(new[] { "CREATE TABLE B (X int)", "/* one */ insert into B values (1)\r\ninsert into B values (2)" },
+                Store().PrepareScripts("/* note\r\n ends here */\r\nCREATE TABLE B (X int)\r\nGO\r\n/* one */ insert into B values (1)\r\n/*\r\n two */ insert into B values (2)"));
         }
 
         [Fact]
@@ -58,6 +61,11 @@ namespace DatastoreTests
             Assert.Equal("Insert Into T ([NAME],[PRICE]) values (@NAME,@PRICE)", cmds[0]);
             Assert.Equal("Update T Set [NAME] = @NAME,[PRICE] = @PRICE Where ([ID] = @ID_OLD) and ([NAME] = @NAME_OLD)", Norm(cmds[1]));
             Assert.Equal("Delete From T Where ([ID] = @ID) and ([NAME] = @NAME)", Norm(cmds[2]));
+            // Keys are whole names: key PID does not make ID a key.
+            DataTable dt = Items();
+            dt.Columns.Add("PID", typeof(int));
+            Assert.EndsWith("Where ([PID] = @PID_OLD)", Norm(Store().GetCmnd(dt, "T", "PID", "U", "", "")));
+            Assert.Equal("Delete From T Where ([PID] = @PID)", Norm(Store().GetCmnd(dt, "T", "PID", "D", "", "")));
         }
 
         [Fact]

@@ -273,12 +273,16 @@ namespace EvroLia.Datastores
                 {
                     if (line.EndsWith("*/"))
                         continue;
-                    inComment = true;
+                    // A comment closed on its own first line is kept with the code after it.
+                    inComment = line.IndexOf("*/", 2) < 0;
                 }
-                else if (line == "*/")
+                else if (line == "*/" || inComment && line.Contains("*/"))
                 {
+                    // Text after the closing marker stays in the batch.
                     inComment = false;
-                    continue;
+                    line = line.Substring(line.IndexOf("*/") + 2).Trim();
+                    if (line == "")
+                        continue;
                 }
  
                 if (inComment)
@@ -367,6 +371,10 @@ namespace EvroLia.Datastores
             string excludeFieldListStr = ilLIB.ReadToken("ExcludeFields", flags, ";");
             if (excludeFieldListStr != "") excludeFieldListStr = "," + excludeFieldListStr + ",";
 
+            // Key names are matched whole in the same way, so key "ID" does not match a column
+            // such as "PID".
+            string keyListStr = "," + tblKeys + ",";
+
             // A parameter suffix lets several command sets share one batch. With extension "2" the
             // column Id becomes @Id_EXT_2.
             string prmName = String.IsNullOrEmpty(prmExtension) ? "" : "_EXT_" + prmExtension;
@@ -401,10 +409,9 @@ namespace EvroLia.Datastores
                                 if((string.IsNullOrEmpty(excludeFieldListStr)) ||(excludeFieldListStr.IndexOf("," + col.ColumnName + ",",StringComparison.InvariantCultureIgnoreCase) < 0))
                                     fieldList += string.Format(",[{0}] = @{0}{1}", col.ColumnName, prmName);
                                   
-                        // Key columns are found by substring search in tblKeys, so key "ID" also
-                        // matches a column such as "PID". Keys are matched even when the column
-                        // itself is read-only or excluded.
-                        if (tblKeys.IndexOf(col.ColumnName, StringComparison.OrdinalIgnoreCase) >= 0)
+                        // Key columns are the whole comma-separated names in tblKeys. Keys are
+                        // matched even when the column itself is read-only or excluded.
+                        if (keyListStr.IndexOf("," + col.ColumnName + ",", StringComparison.OrdinalIgnoreCase) >= 0)
                             cond = string.Format(" {0} {1} ([{2}] = @{2}{3}_OLD) ", cond, cond == "" ? "" : " and ", col.ColumnName, prmName);
                     }
                     fieldList = fieldList.Remove(0, 1);
@@ -413,7 +420,7 @@ namespace EvroLia.Datastores
 
                 case "D":
                     foreach (System.Data.DataColumn col in dt.Columns)
-                        if (tblKeys.IndexOf(col.ColumnName, StringComparison.OrdinalIgnoreCase) >= 0)
+                        if (keyListStr.IndexOf("," + col.ColumnName + ",", StringComparison.OrdinalIgnoreCase) >= 0)
                             cond = string.Format(" {0} {1} ([{2}] = @{2}{3}) ", cond, cond == "" ? "" : " and ", col.ColumnName, prmName);
                     return (string.Format("Delete From {0} Where {1}", tblName, cond));
             }
