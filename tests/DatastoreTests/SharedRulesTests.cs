@@ -69,6 +69,14 @@ namespace DatastoreTests
         }
 
         [Fact]
+        public void DatastoreSpec_IsSame_ComparesCompactFile()
+        {
+            var a = new DatastoreSpec { AppMode = ApplicationMode.exnSQLServerCompact, Filename = "/tmp/a.sdf" };
+            Assert.True(a.IsSame(a.Duplicate()));
+            Assert.False(a.IsSame(new DatastoreSpec { AppMode = ApplicationMode.exnSQLServerCompact, Filename = "/tmp/b.sdf" }));
+        }
+
+        [Fact]
         public void GetCommands_FieldFlagsAndExtension_BindOnUpdate()
         {
             WithStore("ext.sdf", ds =>

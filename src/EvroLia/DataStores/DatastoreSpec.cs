@@ -80,6 +80,8 @@ namespace EvroLia.Datastores {
                 if (ret && this.AppMode == ApplicationMode.exnSQLServer)
                     ret = String.Compare(this.ServerName, dsSpec.ServerName, true) == 0 &&
                         String.Compare(this.DBName, dsSpec.DBName, true) == 0;
+                if (ret && this.AppMode == ApplicationMode.exnSQLServerCompact)
+                    ret = String.Compare(this.GetMainFilename(), dsSpec.GetMainFilename(), true) == 0;
             } 
             return ret;
         }
