@@ -50,6 +50,10 @@ namespace DatastoreTests
             ds.UpdateDB(dt, "ITEMS", ds.GetCommands(dt, "ITEMS", "ID"), null, null, null);
             Assert.Equal(skipsScripts ? new[] { 2, 4, 10 } : new[] { 4, 10 }, Ids(ds));
             Assert.Equal("ten", ds.CreateAndLoadDatatable("X", "select NAME from ITEMS where ID = 10").Rows[0][0]);
+            // A row's _OLD parameter takes its original value; a doubled quote is one quote of the text.
+            one["ID"] = 11;
+            Assert.Equal(1, ds.ExecScript("update ITEMS set ID = @ID, NAME = 'O''Neil' where ID = @ID_OLD", one, "ITEMS", null));
+            Assert.Equal("O'Neil", ds.CreateAndLoadDatatable("X", "select NAME from ITEMS where ID = 11").Rows[0][0]);
 
             ds.ClearSchemaTables();
             Assert.True(ds.TableExists("ITEMS"));
@@ -59,9 +63,11 @@ namespace DatastoreTests
 
             object txn = ds.StartTransaction();
             ds.ExecMultipleScripts("insert into ITEMS (ID, NAME) values (20, 'twenty') GO", txn);
+            ds.ExecScript("insert into ITEMS (ID, NAME) values (21, 'twenty-one')", txn);
             Assert.Contains(20, Ids(ds, txn: txn));
             ds.RollbackTransaction(txn);
             Assert.DoesNotContain(20, Ids(ds));
+            Assert.DoesNotContain(21, Ids(ds));
             txn = ds.StartTransaction();
             ds.ExecMultipleScripts("insert into ITEMS (ID, NAME) values (20, 'twenty')", txn);
             ds.CommitTransaction(txn);
@@ -81,15 +87,21 @@ namespace DatastoreTests
             string conStr = FirebirdDataStore.PrepareConnectionString(spec);
             Datastore ds = Datastores.CreateDatastore(conStr, ConnectionType.FirebirdServer);
             Assert.IsType<FirebirdDataStore>(ds);
+            spec.DBName = Path.Combine(dir, "dstest_" + Guid.NewGuid().ToString("N") + ".fdb");
+            Datastore other = Datastores.CreateDatastore(FirebirdDataStore.PrepareConnectionString(spec), ConnectionType.FirebirdServer);
             try
             {
                 RunJob(ds, true, "Table unknown");
+                // Another database has its own schema.
+                other.CreateDB();
+                Assert.False(other.TableExists("ITEMS"));
             }
             finally
             {
                 ds.ClearSchemaTables();
                 FbConnection.ClearAllPools();
                 FbConnection.DropDatabase(conStr);
+                if (File.Exists(spec.DBName)) FbConnection.DropDatabase(other.conString);
             }
         }
 

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
 using EvroLia;
 using EvroLia.Datastores;
 using EvroLia.DataStores;
@@ -19,6 +22,19 @@ namespace DatastoreTests
         };
         static readonly DBTableKey Pk = new DBTableKey { TableName = "T", KeyName = "PK_T", IsPrimary = true, Clmns = new List<string> { "ID" } };
         static readonly DBTableKey Ix = new DBTableKey { TableName = "T", KeyName = "IX_T", IsUnique = true, Clmns = new List<string> { "NAME" } };
+
+        // A store whose column schema is given up front, so parameters are built without a server.
+        static DataTable Schema()
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("TABLE_NAME"); dt.Columns.Add("COLUMN_NAME"); dt.Columns.Add("DATA_TYPE");
+            dt.Rows.Add("T", "ID", "int");
+            return dt;
+        }
+        class SchemaSQLServer : SQLServerDatastore
+        {
+            public SchemaSQLServer() : base("S", "Data Source=srv;Initial Catalog=Db", ConnectionType.SQLServer) { m_Columns = Schema(); }
+        }
 
         static string Spec(Datastore ds)
         {
@@ -77,6 +93,27 @@ namespace DatastoreTests
             {
                 ilAppSettings.AppSettings.SQLServerConnectionTimeout = timeout;
             }
+        }
+
+        [Fact]
+        public void SQLServer_RowParameters_OldNameTakesOriginal_RepeatedNameOnce()
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("ID", typeof(int));
+            DataRow row = dt.Rows.Add(1);
+            dt.AcceptChanges();
+            row["ID"] = 2;
+            const string upd = "update T set ID = @ID where ID = @ID_OLD";
+
+            var sql = new SchemaSQLServer();
+            var cmd = new SqlCommand(upd);
+            sql.SetCommandParameters(null, dt, "T", cmd, row);
+            Assert.Equal(new object[] { 2, 1 }, cmd.Parameters.Cast<SqlParameter>().Select(p => p.Value));
+            object batch = sql.UpdateCommand("T", row, null, upd);
+            batch = sql.UpdateCommand("T", row, batch, upd);
+            var cmds = new List<object>();
+            sql.AddCommand(cmds, ref batch);
+            Assert.Equal(new[] { "@ID", "@ID_OLD" }, ((SqlCommand)cmds.Single()).Parameters.Cast<SqlParameter>().Select(p => p.ParameterName));
         }
 
         [Fact]

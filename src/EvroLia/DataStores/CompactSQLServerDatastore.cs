@@ -281,10 +281,10 @@ namespace EvroLia.Datastores
               // version.
               if (isOld || dr != null && dr.RowState == DataRowState.Deleted) prm.SourceVersion = DataRowVersion.Original;
               if (isOut) prm.Direction = ParameterDirection.Output;
-              // Added rows use the default version, modified rows the current value, and all other
-              // states the original value.
+              // Added rows use the default version, modified rows the current value (the original
+              // one for an _OLD name), and all other states the original value.
               if (dr != null) prm.Value = dr.RowState == DataRowState.Added ? dr[clmnKey] :
-                (dr.RowState == DataRowState.Modified ? dr[clmnKey, DataRowVersion.Current] : dr[clmnKey, DataRowVersion.Original]);
+                (dr.RowState == DataRowState.Modified ? dr[clmnKey, isOld ? DataRowVersion.Original : DataRowVersion.Current] : dr[clmnKey, DataRowVersion.Original]);
             }
           }
         }

@@ -20,8 +20,8 @@ namespace EvroLia.DataStores {
 				dsSpec.ServerName,  dsSpec.DBName,  dsSpec.ServerUserId,  dsSpec.ServerPassword,  dsSpec.Port == 0? 3050: dsSpec.Port);
 			return cString;
 		}
-		static DataTable m_LclColumns;
-		static DataTable m_LclViews;
+		DataTable m_LclColumns;
+		DataTable m_LclViews;
 
 		public FirebirdDataStore( string cName, string cString, ConnectionType cType): base( cName, cString, cType) {
 		}
@@ -35,6 +35,8 @@ namespace EvroLia.DataStores {
 		[SecuritySafeCritical]
 		public override int ExecScript(string ScriptStr, object txn = null) {
 			if( !IsValidScript( ScriptStr)) return 0;
+			// A caller's transaction is used, with its connection left open.
+			if( txn is FbTransaction) return ExecScript( ScriptStr, null, "", txn);
 			int retVal = 0;
 			using( FbConnection aConn = new FbConnection(conString)) {
 				FbCommand aCommand = GetCommand( ScriptStr, aConn);
@@ -135,9 +137,9 @@ namespace EvroLia.DataStores {
 		[SecuritySafeCritical]
 		public override DataTable GetSchema( object fConn, string What2Get) {
 			bool isColumns = string.Compare( What2Get, "Columns", true) == 0;
-			// Columns and views are cached in statics shared by every instance. Any What2Get other
-			// than "Columns" lands in the views cache, whatever it asked for. ClearSchemaTables
-			// resets both.
+			// Columns and views are cached per instance, so each database keeps its own. Any
+			// What2Get other than "Columns" lands in the views cache, whatever it asked for.
+			// ClearSchemaTables resets both.
 			if( (isColumns && m_LclColumns == null) || (!isColumns && m_LclViews == null)) {
 				FbConnection aConn = new FbConnection(conString);
 				try {
@@ -272,10 +274,11 @@ namespace EvroLia.DataStores {
 							if( isOldParam || (dr != null && dr.RowState == DataRowState.Deleted))	aParam.SourceVersion = DataRowVersion.Original;
 							if( isOutParam) aParam.Direction = ParameterDirection.Output;
 							// Added rows use the current value and Modified rows use the Current
-							// version. Deleted and Unchanged rows use the Original version,
-							// because a deleted row has no current version.
+							// version, or the Original one for an _OLD name. Deleted and Unchanged
+							// rows use the Original version, because a deleted row has no current
+							// version.
 							if( dr != null) aParam.Value = dr.RowState == DataRowState.Added? dr[realColName]: 
-								   (dr.RowState == DataRowState.Modified? dr[realColName, DataRowVersion.Current]: dr[realColName, DataRowVersion.Original]);
+								   (dr.RowState == DataRowState.Modified? dr[realColName, isOldParam? DataRowVersion.Original: DataRowVersion.Current]: dr[realColName, DataRowVersion.Original]);
 						}
 					}
 				}
@@ -403,11 +406,16 @@ namespace EvroLia.DataStores {
 		string AdjustScript( string scriptStr, ref Dictionary<string, Guid> guidPrms, ref Dictionary<string, string> textPrms) {
 			// Adjust script, convert guid strings to parameter
 			int iPrm = 0;
-			// A doubled quote inside a literal produces an empty odd piece, which also becomes a
-			// text parameter; quoted text is never kept inline.
+			// A doubled quote inside a literal leaves an empty piece between two pieces of the
+			// literal; they are joined back around one quote. Quoted text is never kept inline.
 			string[] strs = scriptStr.Trim().Split( '\'');
 			for( int i = 0; i < strs.Length; i++) {
 				if( ((i + 1) % 2) == 0) {
+					int j = i;
+					for( ; j + 2 < strs.Length && strs[j + 1] == ""; j += 2) {
+						strs[i] += "'" + strs[j + 2];
+						strs[j + 1] = strs[j + 2] = "";
+					}
 					if( ilLIB.IsGuid( strs[i])) { //guid
 						if( guidPrms == null) guidPrms =  new Dictionary<string, Guid>();
 						iPrm++;
@@ -421,6 +429,7 @@ namespace EvroLia.DataStores {
 						textPrms.Add( prmName, strs[i]);
 						strs[i] = prmName;
 					}
+					i = j;
 				}
 			}
 			return string.Join( "", strs);

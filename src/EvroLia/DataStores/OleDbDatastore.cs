@@ -105,11 +105,13 @@ namespace EvroLia.Datastores
     {
       if (!IsValidScript(ScriptStr)) return 0;
 
-      OleDbConnection ilConn = new OleDbConnection(conString);
-      OleDbCommand sqlcmn = new OleDbCommand(ScriptStr, ilConn);
+      // With a transaction the statement runs on its connection, which is left open for the caller.
+      bool HasTxn = txn as OleDbTransaction != null;
+      OleDbConnection ilConn = HasTxn ? (txn as OleDbTransaction).Connection : new OleDbConnection(conString);
+      OleDbCommand sqlcmn = new OleDbCommand(ScriptStr, ilConn, txn as OleDbTransaction);
       try
       {
-        ilConn.Open();
+        if (!HasTxn) ilConn.Open();
         sqlcmn.ExecuteNonQuery();
       }
       catch (OleDbException ex)
@@ -119,7 +121,7 @@ namespace EvroLia.Datastores
       finally
       {
         sqlcmn.Dispose();
-        ilConn.Close();
+        if (!HasTxn) ilConn.Close();
       }
       return 1;
     }
@@ -316,7 +318,7 @@ namespace EvroLia.Datastores
         if (dr != null)
           parm.Value = dr.RowState == DataRowState.Added ?
             dr[colName] : dr.RowState == DataRowState.Modified ?
-            dr[colName, DataRowVersion.Current] : dr[colName, DataRowVersion.Original];
+            dr[colName, isOldVersion ? DataRowVersion.Original : DataRowVersion.Current] : dr[colName, DataRowVersion.Original];
 
       }
     }

@@ -390,8 +390,9 @@ namespace EvroLia.Datastores
 
                 if (prm != "")
                 {
-                    //Check for double-parametrization
-                    if ((cmnd as SqlCommand).Parameters.IndexOf("@" + prm) < 0)
+                    //Check for double-parametrization, among the collected parameters too
+                    if ((cmnd as SqlCommand).Parameters.IndexOf("@" + prm) < 0 &&
+                        !(collectPrms && CommandParams.Exists(p => string.Compare((p as SqlParameter).ParameterName, "@" + prm, true) == 0)))
                     {
                         bool IsOld = false;
                         bool IsOut = false;
@@ -427,7 +428,7 @@ namespace EvroLia.Datastores
                             // if datarow is defined
                             if (dr != null)
                                 param.Value = dr.RowState == DataRowState.Added ? dr[s] : // this is an insert so just take the value from the DataRow 
-                                    dr.RowState == DataRowState.Modified ? dr[s, DataRowVersion.Current] : // this is an update so take the current value of a modified record
+                                    dr.RowState == DataRowState.Modified ? dr[s, IsOld ? DataRowVersion.Original : DataRowVersion.Current] : // this is an update so take the current value of a modified record, or the original one for an _OLD name
                                     dr[s, DataRowVersion.Original]; // this must be a delete so take the original value of the record to be deleted
                             // from the datarow.
                         }
