@@ -166,12 +166,14 @@ namespace EvroLia.DataStores {
 			if( DoClear) aDataTable.Clear();
 			try {
 				if( dbConn.State != ConnectionState.Open) dbConn.Open();
-				FbDataAdapter myCommand = new FbDataAdapter( GetCommand( aSelectStatement, dbConn));
-				myCommand.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
-				myCommand.Fill( aDataTable);
-				// The schema is applied after the fill, so the rows are already loaded before it
-				// runs.
-				if( GetSchema) myCommand.FillSchema( aDataTable, SchemaType.Mapped);
+				using( FbCommand selCommand = GetCommand( aSelectStatement, dbConn))
+				using( FbDataAdapter myCommand = new FbDataAdapter( selCommand)) {
+					myCommand.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
+					myCommand.Fill( aDataTable);
+					// The schema is applied after the fill, so the rows are already loaded before it
+					// runs.
+					if( GetSchema) myCommand.FillSchema( aDataTable, SchemaType.Mapped);
+				}
 			} catch (FbException fb) {
 				ilLIB.ThrowException( SQLError( fb));
 			} finally {
@@ -185,9 +187,11 @@ namespace EvroLia.DataStores {
 				FbTransaction aTxn = txn as FbTransaction;
 				if( aTxn == null) FillDataTable( null, aDataTable, aSelectStatement, false, false);
 				else {
-					FbDataAdapter myCommand = new FbDataAdapter( GetCommand( aSelectStatement, aTxn.Connection, aTxn));
-					myCommand.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
-					myCommand.Fill( aDataTable);
+					using( FbCommand selCommand = GetCommand( aSelectStatement, aTxn.Connection, aTxn))
+					using( FbDataAdapter myCommand = new FbDataAdapter( selCommand)) {
+						myCommand.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
+						myCommand.Fill( aDataTable);
+					}
 				}
 			} catch (FbException fb) {
 				ilLIB.ThrowException( SQLError( fb));
@@ -345,7 +349,7 @@ namespace EvroLia.DataStores {
     			}
 				if( OwnTxn) fbTxn.Commit();
 			} catch {
-				if( OwnTxn) fbTxn.Rollback();
+				if( OwnTxn && fbTxn != null) fbTxn.Rollback();
 				throw;
 			} finally {
 				if( OwnTxn)  dbConn.Close();

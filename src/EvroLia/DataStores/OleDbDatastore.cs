@@ -58,7 +58,7 @@ namespace EvroLia.Datastores
     {
       // Cached after the first call; the cache is only reset through ClearSchemaTables.
       if (m_Columns == null)
-        m_Columns = GetSchema(new OleDbConnection(conString), "Columns");
+        m_Columns = GetSchema(null, "Columns");
       return m_Columns;
     }
 
@@ -386,7 +386,7 @@ namespace EvroLia.Datastores
           finally
           {
             m_UpdateDbTxn = null;
-            oda.RowUpdated += new OleDbRowUpdatedEventHandler(sda_RowUpdated);
+            oda.RowUpdated -= new OleDbRowUpdatedEventHandler(sda_RowUpdated);
             oda.RowUpdating -= new OleDbRowUpdatingEventHandler(sda_RowUpdating);
             m_OnRowUpdating = null;
             m_OnRowUpdated = null;
@@ -398,7 +398,7 @@ namespace EvroLia.Datastores
       }
       catch
       {
-        if (isNewTxn) ilTxn.Rollback();
+        if (isNewTxn && ilTxn != null) ilTxn.Rollback();
         throw;
       }
       finally
