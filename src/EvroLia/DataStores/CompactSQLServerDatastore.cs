@@ -298,14 +298,14 @@ namespace EvroLia.Datastores
     public override void UpdateDB(DataTable dt, string aTableName, string[] Commands, object txn, OnRowUpdating updatingEventHandler, OnRowUpdated updatedEventHandler)
     {
       if (dt == null) return;
-      // Despite its name, this flag is true when no transaction was passed; only then does the
-      // method own the connection and transaction, commit them and close them.
-      bool connIsProvided = (txn as SqlCeTransaction) == null;
+      // This flag is true when no transaction was passed; only then does the method own the
+      // connection and transaction, commit them and close them.
+      bool ownTxn = (txn as SqlCeTransaction) == null;
       SqlCeConnection sConn = null;
       SqlCeTransaction sTran = null;
       try
       {
-        if (connIsProvided)
+        if (ownTxn)
         {
           sConn = new SqlCeConnection(conString);
           sConn.Open();
@@ -356,17 +356,17 @@ namespace EvroLia.Datastores
         }
         // Commits only the transaction created here; a passed transaction is left for the caller
         // to commit or roll back.
-        if (connIsProvided) sTran.Commit(CommitMode.Immediate);
+        if (ownTxn) sTran.Commit(CommitMode.Immediate);
       }
       catch
       {
         //onError - Roll back txn if provided and rethrow
-        if (connIsProvided && sTran != null) sTran.Rollback();
+        if (ownTxn && sTran != null) sTran.Rollback();
         throw;
       }
       finally
       {
-        if (connIsProvided) sConn.Close();
+        if (ownTxn) sConn.Close();
       }
     }
 

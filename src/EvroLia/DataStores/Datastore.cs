@@ -597,7 +597,7 @@ namespace EvroLia.Datastores
             ExecScript(String.Format("Alter Table {0} Drop Column {1}", tableName, columnName));
         }
 
-        public virtual void PrepareIdentityField(string tanleName, string fieldName)
+        public virtual void PrepareIdentityField(string tableName, string fieldName)
         {
             
         }

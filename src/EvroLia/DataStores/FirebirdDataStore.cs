@@ -157,27 +157,27 @@ namespace EvroLia.DataStores {
 
 		[SecuritySafeCritical]
 		protected override void FillDataTable( object aConn, DataTable aDataTable, string aSelectStatement, bool GetSchema, bool DoClear) {
-			// ownConn is true when the caller supplied the connection; only a connection created
-			// here is closed.
-			bool ownConn = aConn is FbConnection;
-			FbConnection dbConn = ownConn? aConn as FbConnection: new FbConnection( conString);
+			// connIsProvided is true when the caller supplied the connection; only a connection
+			// created here is closed.
+			bool connIsProvided = aConn is FbConnection;
+			FbConnection dbConn = connIsProvided? aConn as FbConnection: new FbConnection( conString);
 			// Clearing happens before the connection opens, so the table is already empty if
 			// opening fails.
 			if( DoClear) aDataTable.Clear();
 			try {
 				if( dbConn.State != ConnectionState.Open) dbConn.Open();
 				using( FbCommand selCommand = GetCommand( aSelectStatement, dbConn))
-				using( FbDataAdapter myCommand = new FbDataAdapter( selCommand)) {
-					myCommand.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
-					myCommand.Fill( aDataTable);
+				using( FbDataAdapter aDataAdapter = new FbDataAdapter( selCommand)) {
+					aDataAdapter.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
+					aDataAdapter.Fill( aDataTable);
 					// The schema is applied after the fill, so the rows are already loaded before it
 					// runs.
-					if( GetSchema) myCommand.FillSchema( aDataTable, SchemaType.Mapped);
+					if( GetSchema) aDataAdapter.FillSchema( aDataTable, SchemaType.Mapped);
 				}
 			} catch (FbException fb) {
 				ilLIB.ThrowException( SQLError( fb));
 			} finally {
-				if( !ownConn) dbConn.Close();
+				if( !connIsProvided) dbConn.Close();
 			}
 		}
 
@@ -188,9 +188,9 @@ namespace EvroLia.DataStores {
 				if( aTxn == null) FillDataTable( null, aDataTable, aSelectStatement, false, false);
 				else {
 					using( FbCommand selCommand = GetCommand( aSelectStatement, aTxn.Connection, aTxn))
-					using( FbDataAdapter myCommand = new FbDataAdapter( selCommand)) {
-						myCommand.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
-						myCommand.Fill( aDataTable);
+					using( FbDataAdapter aDataAdapter = new FbDataAdapter( selCommand)) {
+						aDataAdapter.SelectCommand.CommandTimeout = ilAppSettings.AppSettings.SQLServerCommandTimeout;
+						aDataAdapter.Fill( aDataTable);
 					}
 				}
 			} catch (FbException fb) {

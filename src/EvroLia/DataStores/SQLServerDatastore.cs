@@ -191,10 +191,10 @@ namespace EvroLia.Datastores
         }
         protected override void FillDataTable(object aConn, DataTable aDataTable, string aSelectStatement, bool GetSchema, bool DoClear)
         {
-            // ownConnection is true when the caller passed a SqlConnection; only a connection
+            // connIsProvided is true when the caller passed a SqlConnection; only a connection
             // created here is closed afterwards.
-            bool ownConnection = aConn is SqlConnection ? true : false;
-            SqlConnection conn = ownConnection ? aConn as SqlConnection : new SqlConnection(conString);
+            bool connIsProvided = aConn is SqlConnection;
+            SqlConnection conn = connIsProvided ? aConn as SqlConnection : new SqlConnection(conString);
             if (DoClear)
                 aDataTable.Clear();
 
@@ -216,7 +216,7 @@ namespace EvroLia.Datastores
             }
             finally
             {
-                if (!ownConnection)
+                if (!connIsProvided)
                     conn.Close();
             }
         }
