@@ -321,17 +321,17 @@ namespace EvroLia.Datastores
         {
           if (Commands[0] != "")
           {
-            sda.InsertCommand = new SqlCeCommand(Commands[0], (SqlCeConnection)sConn, sTran);
+            sda.InsertCommand = new SqlCeCommand(Commands[0], sConn, sTran);
             SetCommandParameters(sConn, dt, aTableName, sda.InsertCommand, null, null, false);
           }
           if (Commands[1] != "")
           {
-            sda.UpdateCommand = new SqlCeCommand(Commands[1], (SqlCeConnection)sConn, sTran);
+            sda.UpdateCommand = new SqlCeCommand(Commands[1], sConn, sTran);
             SetCommandParameters(sConn, dt, aTableName, sda.UpdateCommand, null, null, false);
           }
           if (Commands[2] != "")
           {
-            sda.DeleteCommand = new SqlCeCommand(Commands[2], (SqlCeConnection)sConn, sTran);
+            sda.DeleteCommand = new SqlCeCommand(Commands[2], sConn, sTran);
             SetCommandParameters(sConn, dt, aTableName, sda.DeleteCommand, null, null, false);
           }
           sda.RowUpdated += new SqlCeRowUpdatedEventHandler(sda_RowUpdated);
@@ -416,8 +416,7 @@ namespace EvroLia.Datastores
     {
       SqlCeConnection sConn = new SqlCeConnection(conString);
       sConn.Open();
-      SqlCeTransaction sTran = sConn.BeginTransaction();
-      return sTran;
+      return sConn.BeginTransaction();
 
     }
 

@@ -16,9 +16,8 @@ namespace EvroLia.DataStores {
 	public class FirebirdDataStore: Datastore {
 
 		public static string PrepareConnectionString( DatastoreSpecBase dsSpec) {
-			string cString = string.Format( "Data Source={0};Initial Catalog={1};User ID={2};Password={3};server type=Default;port={4}",
+			return string.Format( "Data Source={0};Initial Catalog={1};User ID={2};Password={3};server type=Default;port={4}",
 				dsSpec.ServerName,  dsSpec.DBName,  dsSpec.ServerUserId,  dsSpec.ServerPassword,  dsSpec.Port == 0? 3050: dsSpec.Port);
-			return cString;
 		}
 		DataTable m_LclColumns;
 		DataTable m_LclViews;
@@ -376,8 +375,7 @@ namespace EvroLia.DataStores {
 		public override object StartTransaction() {
 			FbConnection aConn = new FbConnection( conString);
 			aConn.Open();
-			FbTransaction aTxn = aConn.BeginTransaction();
-			return aTxn;
+			return aConn.BeginTransaction();
 		}
 
 		[SecuritySafeCritical]

@@ -16,10 +16,9 @@ namespace EvroLia.Datastores
       // Only the empty string is rejected here. A 64-bit process needs the ACE provider, because
       // the Jet provider is only available to 32-bit processes.
       if (fileName == "") ilLIB.ThrowExceptionSNH("oledb : filename is empty");
-      string cStr = string.Format(
+      return string.Format(
         "Provider={0};Data Source={1};User Id=;Jet OLEDB:Database Password={2}",
         ilStandardLIB.Is64BitMode ? "Microsoft.ACE.OLEDB.12.0" : "Microsoft.Jet.OLEDB.4.0", fileName, password);
-      return cStr;
     }
 
     public OleDbDatastore(string cName, string cString, ConnectionType cType)
@@ -38,9 +37,7 @@ namespace EvroLia.Datastores
       try
       {
         if (ilConn.State != ConnectionState.Open) ilConn.Open();
-        DataTable clmns = ilConn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, null, null });
-
-        return clmns;
+        return ilConn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, null, null });
       }
       catch (OleDbException e)
       {
@@ -435,8 +432,7 @@ namespace EvroLia.Datastores
     {
       OleDbConnection olIlCnn = new OleDbConnection(conString);
       olIlCnn.Open();
-      OleDbTransaction txn = olIlCnn.BeginTransaction();
-      return txn;
+      return olIlCnn.BeginTransaction();
     }
 
     public override void CommitTransaction(object txn)

@@ -19,7 +19,7 @@ namespace EvroLia.Datastores
         /// Cached across all instances, so the first server queried sets the version for every
         /// datastore. -1 means not read yet.
         /// </summary>
-        private static int m_Version = -1;
+        private static int m_Version = DBVersionUndefined;
 
         public static bool IsValidServer(string serverName)
         {
@@ -96,7 +96,7 @@ namespace EvroLia.Datastores
             get
             {
                 // The server is queried only once; later calls return the cached major version.
-                if (m_Version == -1)
+                if (m_Version == DBVersionUndefined)
                 {
                     SqlConnection conn = new SqlConnection(conString);
                     try
@@ -623,8 +623,7 @@ namespace EvroLia.Datastores
         {
             SqlConnection conn = new SqlConnection(conString);
             conn.Open();
-            SqlTransaction txn = conn.BeginTransaction();
-            return txn;
+            return conn.BeginTransaction();
         }
 
         public override void CommitTransaction(object txn)
@@ -680,8 +679,7 @@ namespace EvroLia.Datastores
             // txn must be a SqlTransaction; the command always runs on its connection.
             command.Connection = sqlTxn.Connection;
             command.Transaction = sqlTxn;
-            int rslt = command.ExecuteNonQuery();
-            return rslt;
+            return command.ExecuteNonQuery();
         }
 
         /// <summary>
