@@ -201,10 +201,9 @@ namespace EvroLia
                 SetDefaults();
 
                 // if user GID is Empty, then no user is logged in and no save occurs
-                string empty = Guid.Empty.ToString();
                 // With no user logged in, the defaults live only in memory, and the next Load
                 // takes this branch again.
-                if (ilLIB.AppFlags.UserGID != empty) Save();
+                if (ilLIB.AppFlags.UserGID != Guid.Empty.ToString()) Save();
                 return;
             }
 

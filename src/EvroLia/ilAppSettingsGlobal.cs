@@ -80,10 +80,9 @@ namespace EvroLia
                 SetDefaults();
 
                 // if user GID is Empty, then no user is logged in and no save occurs
-                string empty = Guid.Empty.ToString();
                 // Defaults are saved only when a user is logged in; otherwise they stay in memory
                 // until the next Load.
-                if (ilLIB.AppFlags.UserGID != empty) Save();
+                if (ilLIB.AppFlags.UserGID != Guid.Empty.ToString()) Save();
                 return;
             }
 
