@@ -97,7 +97,7 @@ namespace EvroLia
                     // "12,7", the rows whose return column holds 12 and 7 are selected, and the
                     // row with 12 is focused.
                     string totalGoTo = GoToRow.ToString();
-                    int firstRowHandle = 0;
+                    int firstValue = 0;
 
                     // BeginSelection/EndSelection wrap the loop so the grid handles the selection
                     // change as one batch instead of once per row.
@@ -108,14 +108,14 @@ namespace EvroLia
                         // This keeps the first non-zero key value, not a row handle. It is looked
                         // up again after the loop to set the focus. A key of 0 is never taken as
                         // the one to focus.
-                        if (firstRowHandle == 0) firstRowHandle = curValue;
+                        if (firstValue == 0) firstValue = curValue;
 
                         this.xgvSelFromDT.SelectRow(this.xgvSelFromDT.LocateByValue(1, this.xgvSelFromDT.Columns[ColumnToReturn], curValue));
                     }
                     this.xgvSelFromDT.EndSelection();
 
-                    if (firstRowHandle > 0)
-                        this.xgvSelFromDT.FocusedRowHandle = this.xgvSelFromDT.LocateByValue(1, this.xgvSelFromDT.Columns[ColumnToReturn], firstRowHandle);
+                    if (firstValue > 0)
+                        this.xgvSelFromDT.FocusedRowHandle = this.xgvSelFromDT.LocateByValue(1, this.xgvSelFromDT.Columns[ColumnToReturn], firstValue);
                 }
             this.StartPosition = FormStartPosition.CenterScreen;
         }

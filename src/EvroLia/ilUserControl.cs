@@ -454,10 +454,10 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
                 }
                 else if (ColumnType == System.Type.GetType("System.DateTime"))
                 {
-                    RepositoryItemDateEdit dt1Edit = new RepositoryItemDateEdit();
-                    dt1Edit.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-                    if (DFrmt != "") dt1Edit.DisplayFormat.FormatString = DFrmt;
-                    aRI = dt1Edit;
+                    RepositoryItemDateEdit dtFldEdit = new RepositoryItemDateEdit();
+                    dtFldEdit.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
+                    if (DFrmt != "") dtFldEdit.DisplayFormat.FormatString = DFrmt;
+                    aRI = dtFldEdit;
                 }
                 else if (ColumnType == System.Type.GetType("System.String"))
                 {
@@ -795,11 +795,11 @@ public class ilUserControl : DevExpress.XtraEditors.XtraUserControl
                 if (FrmDataSet == null) return;
                 string MasterTableName = ilStandardLIB.StrUpToToken(ref MasterChildSpec, "/");
                 string MasterReferenceFld = ilStandardLIB.StrUpToToken(ref MasterChildSpec, "/");
-                string AssignedFlddName = ilStandardLIB.StrUpToToken(ref MasterChildSpec, "/");
+                string ChildTableName = ilStandardLIB.StrUpToToken(ref MasterChildSpec, "/");
                 string RefFldName = MasterChildSpec;
                 // The grid is bound to the master table with the relation name as DataMember, so
                 // it shows the child rows of the current master row.
-                aGridView.GridControl.DataMember = AddRelationship(MasterTableName, MasterReferenceFld, AssignedFlddName, RefFldName);
+                aGridView.GridControl.DataMember = AddRelationship(MasterTableName, MasterReferenceFld, ChildTableName, RefFldName);
                 ilUIUtils.AssignDataSource(aGridView.GridControl, FrmDataSet.Tables[MasterTableName]);
                 // Τo FieldName να αφαιρεθεί
                 GridColumn gc = aGridView.Columns[RefFldName];
