@@ -240,9 +240,9 @@ namespace EvroLia {
         }
 
         private void CollectControls(Control parent) {
-            // && binds tighter than ||, so the name check applies to the whole choice, and an
-            // empty name gives no category. The whole control tree is walked. Two named forms give
-            // "'FrmA' , 'FrmB'", which is used inside an IN (...) filter.
+            // && binds tighter than ||, so the name check applies only to ilUserControl; an
+            // empty ilForm name gives no category either. The whole control tree is walked. Two
+            // named forms give "'FrmA' , 'FrmB'", which is used inside an IN (...) filter.
             string category = parent is ilForm || parent is ilUserControl && !string.IsNullOrEmpty(parent.Name) ? parent.Name : "";
             if (!string.IsNullOrEmpty(category)) m_Ctrls += (string.IsNullOrEmpty(m_Ctrls) ? "" : " , ") + "'" + category + "'";
             foreach (Control ctrl in parent.Controls) CollectControls(ctrl);

@@ -105,7 +105,7 @@ namespace EvroLia
 		}
 
 		/// <summary>
-		/// Returns the version the subclass set; EvalOnXlsFrm sets a fixed GUID string.
+		/// Returns the version a subclass sets in SetControlsLayoutVersion; empty by default.
 		/// </summary>
 		public virtual string LayoutVersion()
 		{
