@@ -284,7 +284,7 @@ namespace DevExpress.XtraBars
         // A click from the UI is raised once the menu has closed, as the bars do.
         protected void Raise(ToolStripItem v)
         {
-            Control host = v.Owner ?? (Control)(Manager != null ? Manager.Form : null);
+            Control host = v.Owner ?? (Manager != null ? Manager.Form : null);
             while (host is ToolStripDropDown && ((ToolStripDropDown)host).OwnerItem != null && ((ToolStripDropDown)host).OwnerItem.Owner != null) host = ((ToolStripDropDown)host).OwnerItem.Owner;
             if (host != null && host.IsHandleCreated) host.BeginInvoke(new MethodInvoker(OnClick));
             else OnClick();

@@ -204,7 +204,7 @@ namespace DevExpress.XtraEditors
         }
         public override object EditValue
         {
-            get { EnsureItems(); return Combo.DropDownStyle == ComboBoxStyle.DropDownList ? Combo.SelectedItem : (object)Combo.Text; }
+            get { EnsureItems(); return Combo.DropDownStyle == ComboBoxStyle.DropDownList ? Combo.SelectedItem : Combo.Text; }
             set { base.EditValue = value; }
         }
         protected override void ShowValue()
