@@ -36,7 +36,7 @@ namespace EvroLia
         /// Holds messages posted with addToQueue while a send is in progress; flushed by the
         /// outermost send.
         /// </summary>
-        List<INotificationMessage> m_NotificationMessagesQueue = new List<EvroLia.INotificationMessage>();
+        List<INotificationMessage> m_NotificationMessagesQueue = new List<INotificationMessage>();
         /// <summary>
         /// Depth of nested SendNotification calls; a client that sends from inside
         /// HandleNotification raises it above 1.
@@ -63,7 +63,7 @@ namespace EvroLia
             IEnumerable<INotificationClient> retList = from nc in m_NotificationClientsEx
                                                        where nc == client
                                                        select nc;
-            if(retList.Count<INotificationClient>()>0) return;
+            if(retList.Count()>0) return;
 
             // A client with a non-empty id replaces any older client with the same id and group,
             // so a reopened screen supersedes its stale copy.
@@ -83,7 +83,7 @@ namespace EvroLia
             IEnumerable<INotificationClient> retList = from nc in m_NotificationClientsEx
                               where nc==client
                               select nc;
-            INotificationClient nfdClient = retList.FirstOrDefault<INotificationClient>();
+            INotificationClient nfdClient = retList.FirstOrDefault();
             if(nfdClient==null) return;
             try
             {
